@@ -4,11 +4,16 @@ using System.Windows;
 namespace Cryp2pass
 {
     /// <summary>
+    /// Signature of the handler for App.SaveFieldEvent, which carries a finished field edit.
+    /// </summary>
+    public delegate void FieldChangedEventHandler(object sender, FieldChangedEventArgs e);
+
+    /// <summary>
     /// Carries one field's name and value plus two flags: whether it is a password-generator field
     /// and whether its value should be hidden. All four are set by the constructor and stay
     /// writable.
     /// </summary>
-    public class FieldChangedEventArgs
+    public class FieldChangedEventArgs : EventArgs
     {
         private String FFieldName;
         private String FFieldValue;
@@ -63,6 +68,13 @@ namespace Cryp2pass
                     FHideFieldValue = value;
                 }
             }
+        }
+
+        public FieldChangedEventArgs(string FieldName, string FieldValue, bool IsPasswordGenField)
+        {
+            this.FieldName = FieldName;
+            this.FieldValue = FieldValue;
+            this.IsPasswordGenField = IsPasswordGenField;
         }
 
         public FieldChangedEventArgs(String fieldName, String fieldValue, Boolean isPasswordGenField, Boolean hideFieldValue)

@@ -57,15 +57,26 @@ namespace WP7BackupServicePhone.Service {
         }
         
         public BackupServiceClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
+                base(GetBindingForEndpoint(endpointConfigurationName), new System.ServiceModel.EndpointAddress("http://localhost:1024/C2pBackupService")) {
         }
         
         public BackupServiceClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(GetBindingForEndpoint(endpointConfigurationName), new System.ServiceModel.EndpointAddress(remoteAddress)) {
         }
         
         public BackupServiceClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(GetBindingForEndpoint(endpointConfigurationName), remoteAddress) {
+        }
+        
+        private static System.ServiceModel.Channels.Binding GetBindingForEndpoint(string endpointConfigurationName) {
+            if ((endpointConfigurationName == "BasicHttpBinding_IBackupService")) {
+                System.ServiceModel.BasicHttpBinding result = new System.ServiceModel.BasicHttpBinding();
+                result.MaxBufferSize = int.MaxValue;
+                result.MaxReceivedMessageSize = int.MaxValue;
+                result.ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max;
+                return result;
+            }
+            throw new System.InvalidOperationException(string.Format("Could not find endpoint with name \'{0}\'.", endpointConfigurationName));
         }
         
         public BackupServiceClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 

@@ -1,0 +1,88 @@
+// Stands in for the phone's System.Windows.Controls.Primitives: the button, selector, range and
+// popup bases.
+using System;
+using System.Collections;
+using System.Windows.Controls;
+
+namespace System.Windows.Controls.Primitives
+{
+    public class ButtonBase : ContentControl
+    {
+        public event RoutedEventHandler Click;
+    }
+
+    public class ToggleButton : ButtonBase
+    {
+        public bool? IsChecked { get; set; }
+    }
+
+    public class Selector : ItemsControl
+    {
+        private int FSelectedIndex = -1;
+
+        public int SelectedIndex
+        {
+            get { return FSelectedIndex; }
+            set
+            {
+                if (value == FSelectedIndex)
+                    return;
+                object removed = SelectedItem;
+                FSelectedIndex = value;
+                object added = SelectedItem;
+                if (SelectionChanged != null)
+                    SelectionChanged(this, new SelectionChangedEventArgs(removed == null ? new object[0] : new[] { removed }, added == null ? new object[0] : new[] { added }));
+            }
+        }
+
+        public object SelectedItem
+        {
+            get { return FSelectedIndex >= 0 && FSelectedIndex < Items.Count ? Items[FSelectedIndex] : null; }
+            set { SelectedIndex = Items.IndexOf(value); }
+        }
+
+        public event SelectionChangedEventHandler SelectionChanged;
+    }
+
+    public class RangeBase : Control
+    {
+        private double FValue;
+
+        public double Minimum { get; set; }
+        public double Maximum { get; set; } = 1;
+        public double SmallChange { get; set; }
+        public double LargeChange { get; set; }
+
+        public double Value
+        {
+            get { return FValue; }
+            set
+            {
+                double old = FValue;
+                FValue = Math.Max(Minimum, Math.Min(Maximum, value));
+                if (FValue != old && ValueChanged != null)
+                    ValueChanged(this, new RoutedPropertyChangedEventArgs<double>(old, FValue));
+            }
+        }
+
+        public event RoutedPropertyChangedEventHandler<double> ValueChanged;
+    }
+
+    public class Popup : FrameworkElement
+    {
+        private UIElement FChild;
+
+        public UIElement Child
+        {
+            get { return FChild; }
+            set
+            {
+                FChild = value;
+                Adopt(value);
+            }
+        }
+
+        public bool IsOpen { get; set; }
+        public double VerticalOffset { get; set; }
+    }
+}

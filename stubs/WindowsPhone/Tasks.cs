@@ -1,0 +1,61 @@
+// Stands in for the phone's launchers, store licence and vibration (Microsoft.Phone.Tasks,
+// Microsoft.Phone.Marketplace, Microsoft.Devices): each prints what it would open or do.
+using System;
+
+namespace Microsoft.Phone.Tasks
+{
+    public class MarketplaceDetailTask
+    {
+        public void Show() { Console.WriteLine("[task] store details page"); }
+    }
+
+    public class MarketplaceReviewTask
+    {
+        public void Show() { Console.WriteLine("[task] store review page"); }
+    }
+
+    public class WebBrowserTask
+    {
+        public Uri Uri { get; set; }
+        public void Show() { Console.WriteLine("[task] browser: " + Uri); }
+    }
+
+    public class EmailComposeTask
+    {
+        public string To { get; set; }
+        public string Subject { get; set; }
+        public string Body { get; set; }
+        public void Show() { Console.WriteLine("[task] e-mail to " + To + ": " + Subject); }
+    }
+}
+
+namespace Microsoft.Phone.Marketplace
+{
+    /// <summary>
+    /// The store answers unpaid: a trial, unless a test's own call says otherwise.
+    /// </summary>
+    public class LicenseInformation
+    {
+        public static bool TrialForTests = true;
+
+        public bool IsTrial()
+        {
+            return TrialForTests;
+        }
+    }
+}
+
+namespace Microsoft.Devices
+{
+    public class VibrateController
+    {
+        private static readonly VibrateController FDefault = new VibrateController();
+
+        public static VibrateController Default { get { return FDefault; } }
+
+        public void Start(TimeSpan duration)
+        {
+            Console.WriteLine("[vibrate] " + duration.TotalMilliseconds + " ms");
+        }
+    }
+}
