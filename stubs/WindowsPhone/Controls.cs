@@ -30,6 +30,13 @@ namespace System.Windows.Controls
         public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
 
+        internal void RaiseFocus(bool got)
+        {
+            RoutedEventHandler handler = got ? GotFocus : LostFocus;
+            if (handler != null)
+                handler(this, new RoutedEventArgs());
+        }
+
         public virtual void OnApplyTemplate()
         {
         }
@@ -75,9 +82,9 @@ namespace System.Windows.Controls
         public NavigationService NavigationService { get; internal set; }
         public NavigationContext NavigationContext { get; internal set; }
 
-        protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
-        protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
-        protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
+        protected internal virtual void OnNavigatedTo(NavigationEventArgs e) { }
+        protected internal virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
+        protected internal virtual void OnNavigatedFrom(NavigationEventArgs e) { }
     }
 
     public class Button : ButtonBase
@@ -93,6 +100,10 @@ namespace System.Windows.Controls
     }
 
     public class ScrollViewer : ContentControl
+    {
+    }
+
+    public class ControlTemplate : FrameworkTemplate
     {
     }
 

@@ -42,17 +42,22 @@ namespace System.Windows.Navigation
 
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(Uri uri, object content, NavigationMode mode)
+        public NavigationEventArgs(Uri uri, object content, NavigationMode mode, bool isNavigationInitiator)
         {
             Uri = uri;
             Content = content;
             NavigationMode = mode;
+            IsNavigationInitiator = isNavigationInitiator;
         }
 
         public Uri Uri { get; private set; }
         public object Content { get; private set; }
         public NavigationMode NavigationMode { get; private set; }
-        public bool IsNavigationInitiator { get { return true; } }
+
+        /// <summary>
+        /// False when the app comes back from outside, as after a deactivation.
+        /// </summary>
+        public bool IsNavigationInitiator { get; private set; }
     }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);

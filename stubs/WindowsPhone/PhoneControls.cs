@@ -6,10 +6,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Navigation;
+using System.Xml.Linq;
 using Microsoft.Phone.Shell;
 
 namespace Microsoft.Phone.Controls
@@ -21,23 +24,125 @@ namespace Microsoft.Phone.Controls
         public IDictionary<string, object> State { get { return FState; } }
         public IApplicationBar ApplicationBar { get; set; }
 
-        protected virtual void OnBackKeyPress(CancelEventArgs e) { }
+        public event EventHandler<CancelEventArgs> BackKeyPress;
+
+        protected internal virtual void OnBackKeyPress(CancelEventArgs e) { }
+
+        /// <summary>
+        /// The hardware Back key; true when the page cancelled it.
+        /// </summary>
+        internal bool PressBack()
+        {
+            CancelEventArgs e = new CancelEventArgs();
+            if (BackKeyPress != null)
+                BackKeyPress(this, e);
+            OnBackKeyPress(e);
+            return e.Cancel;
+        }
     }
 
+    /// <summary>
+    /// Navigates to "/X.xaml?k=v": creates the page class that X.xaml's x:Class names. As on the
+    /// phone, a navigation runs after the work that asked for it.
+    /// </summary>
     public class PhoneApplicationFrame : ContentControl
     {
-        public bool CanGoBack { get { return false; } }
+        private readonly Stack<KeyValuePair<PhoneApplicationPage, Uri>> FBackStack = new Stack<KeyValuePair<PhoneApplicationPage, Uri>>();
+        private Uri FSource;
+
+        public PhoneApplicationFrame()
+        {
+            Current = this;
+        }
+
+        /// <summary>
+        /// The frame the host navigates to the app's start page.
+        /// </summary>
+        internal static PhoneApplicationFrame Current { get; private set; }
+
+        public bool CanGoBack { get { return FBackStack.Count > 0; } }
 
         public event NavigatedEventHandler Navigated;
         public event NavigationFailedEventHandler NavigationFailed;
 
         public bool Navigate(Uri source)
         {
-            return false;
+            Dispatcher.BeginInvoke(() => Show(CreatePage(source), source, NavigationMode.New));
+            return true;
         }
 
         public void GoBack()
         {
+            KeyValuePair<PhoneApplicationPage, Uri> previous = FBackStack.Pop();
+            Dispatcher.BeginInvoke(() => Show(previous.Key, previous.Value, NavigationMode.Back));
+        }
+
+        private PhoneApplicationPage CreatePage(Uri source)
+        {
+            string path = source.OriginalString.Split('?')[0].TrimStart('/');
+            Assembly app = Application.Current.GetType().Assembly;
+            XElement root = XamlLoader.ReadResource(new Uri("/" + app.GetName().Name + ";component/" + path, UriKind.Relative));
+            Type type = root == null ? null : app.GetType((string)root.Attribute(XNamespace.Get("http://schemas.microsoft.com/winfx/2006/xaml") + "Class"));
+            if (type == null)
+            {
+                NavigationFailedEventArgs e = new NavigationFailedEventArgs() { Exception = new InvalidOperationException("No page at " + source) };
+                if (NavigationFailed != null)
+                    NavigationFailed(this, e);
+                throw e.Exception;
+            }
+            return (PhoneApplicationPage)Activator.CreateInstance(type);
+        }
+
+        private void Show(PhoneApplicationPage page, Uri source, NavigationMode mode)
+        {
+            PhoneApplicationPage old = Content as PhoneApplicationPage;
+            NavigationEventArgs e = new NavigationEventArgs(source, page, mode, true);
+            if (old != null)
+            {
+                NavigatingCancelEventArgs cancel = new NavigatingCancelEventArgs(source, mode);
+                old.OnNavigatingFrom(cancel);
+                if (cancel.Cancel)
+                    return;
+                old.OnNavigatedFrom(e);
+                if (mode == NavigationMode.New)
+                    FBackStack.Push(new KeyValuePair<PhoneApplicationPage, Uri>(old, FSource));
+            }
+            Dictionary<string, string> query = new Dictionary<string, string>();
+            string[] parts = source.OriginalString.Split(new[] { '?' }, 2);
+            if (parts.Length > 1)
+                foreach (string pair in parts[1].Split('&'))
+                {
+                    string[] keyValue = pair.Split(new[] { '=' }, 2);
+                    query[Uri.UnescapeDataString(keyValue[0])] = keyValue.Length > 1 ? Uri.UnescapeDataString(keyValue[1]) : "";
+                }
+            FSource = source;
+            page.NavigationService = new NavigationService(this);
+            page.NavigationContext = new NavigationContext(query);
+            Content = page;
+            page.OnNavigatedTo(e);
+            page.RaiseLoaded();
+            if (Navigated != null)
+                Navigated(this, e);
+        }
+
+        /// <summary>
+        /// The app goes to the background: its page is left for outside the app.
+        /// </summary>
+        internal void Leave()
+        {
+            PhoneApplicationPage page = Content as PhoneApplicationPage;
+            if (page != null)
+                page.OnNavigatedFrom(new NavigationEventArgs(new Uri("app://external/"), null, NavigationMode.New, false));
+        }
+
+        /// <summary>
+        /// The app comes back to the page it left.
+        /// </summary>
+        internal void Return()
+        {
+            PhoneApplicationPage page = Content as PhoneApplicationPage;
+            if (page != null)
+                page.OnNavigatedTo(new NavigationEventArgs(FSource, page, NavigationMode.Back, false));
         }
     }
 
@@ -47,8 +152,22 @@ namespace Microsoft.Phone.Controls
 
     public class Panorama : Selector
     {
+        private object FDefaultItem;
+
         public string Title { get; set; }
-        public object DefaultItem { get; set; }
+
+        /// <summary>
+        /// The item the panorama opens on.
+        /// </summary>
+        public object DefaultItem
+        {
+            get { return FDefaultItem; }
+            set
+            {
+                FDefaultItem = value;
+                SelectedIndex = Items.IndexOf(value);
+            }
+        }
     }
 
     public class PanoramaItem : ContentControl
@@ -147,6 +266,72 @@ namespace Microsoft.Phone.Controls
 
     public class ContextMenu : ItemsControl
     {
+    }
+
+    public static class ContextMenuService
+    {
+        private static readonly ConditionalWeakTable<DependencyObject, ContextMenu> FMenus = new ConditionalWeakTable<DependencyObject, ContextMenu>();
+
+        public static ContextMenu GetContextMenu(DependencyObject element)
+        {
+            ContextMenu menu;
+            return FMenus.TryGetValue(element, out menu) ? menu : null;
+        }
+
+        /// <summary>
+        /// The menu takes its element's data context.
+        /// </summary>
+        public static void SetContextMenu(DependencyObject element, ContextMenu value)
+        {
+            FMenus.AddOrUpdate(element, value);
+            value.Parent = element as FrameworkElement;
+        }
+    }
+
+    public class GestureListener
+    {
+        public event EventHandler<PinchStartedGestureEventArgs> PinchStarted;
+        public event EventHandler<PinchGestureEventArgs> PinchDelta;
+        public event EventHandler<PinchGestureEventArgs> PinchCompleted;
+
+        /// <summary>
+        /// Two fingers that start 100 apart and end ratio times as far apart.
+        /// </summary>
+        internal void Pinch(double ratio)
+        {
+            Point[] start = { new Point(100, 100), new Point(200, 100) };
+            Point[] end = { new Point(150 - 50 * ratio, 100), new Point(150 + 50 * ratio, 100) };
+            if (PinchStarted != null)
+                PinchStarted(this, new PinchStartedGestureEventArgs(start));
+            if (PinchDelta != null)
+                PinchDelta(this, new PinchGestureEventArgs(end, ratio));
+            if (PinchCompleted != null)
+                PinchCompleted(this, new PinchGestureEventArgs(end, ratio));
+        }
+    }
+
+    public static class GestureService
+    {
+        private static readonly ConditionalWeakTable<DependencyObject, GestureListener> FListeners = new ConditionalWeakTable<DependencyObject, GestureListener>();
+
+        public static GestureListener GetGestureListener(DependencyObject element)
+        {
+            return FListeners.GetValue(element, e => new GestureListener());
+        }
+
+        /// <summary>
+        /// The element's listener, or null when it has none.
+        /// </summary>
+        internal static GestureListener FindGestureListener(DependencyObject element)
+        {
+            GestureListener listener;
+            return FListeners.TryGetValue(element, out listener) ? listener : null;
+        }
+
+        public static void SetGestureListener(DependencyObject element, GestureListener value)
+        {
+            FListeners.AddOrUpdate(element, value);
+        }
     }
 
     public static class TiltEffect

@@ -2,6 +2,7 @@
 // popup bases.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Windows.Controls;
 
 namespace System.Windows.Controls.Primitives
@@ -9,6 +10,12 @@ namespace System.Windows.Controls.Primitives
     public class ButtonBase : ContentControl
     {
         public event RoutedEventHandler Click;
+
+        internal void RaiseClick()
+        {
+            if (Click != null)
+                Click(this, new RoutedEventArgs());
+        }
     }
 
     public class ToggleButton : ButtonBase
@@ -82,7 +89,34 @@ namespace System.Windows.Controls.Primitives
             }
         }
 
-        public bool IsOpen { get; set; }
+        private bool FIsOpen;
+
+        /// <summary>
+        /// The popups open now, the last opened on top; the host shows it above the page.
+        /// </summary>
+        internal static readonly List<Popup> OpenPopups = new List<Popup>();
+
+        /// <summary>
+        /// Opening raises the child's Loaded.
+        /// </summary>
+        public bool IsOpen
+        {
+            get { return FIsOpen; }
+            set
+            {
+                if (value == FIsOpen)
+                    return;
+                FIsOpen = value;
+                OpenPopups.Remove(this);
+                if (!value)
+                    return;
+                OpenPopups.Add(this);
+                FrameworkElement child = FChild as FrameworkElement;
+                if (child != null)
+                    child.RaiseLoaded();
+            }
+        }
+
         public double VerticalOffset { get; set; }
     }
 }

@@ -39,6 +39,32 @@ namespace Microsoft.Phone.Shell
         public event EventHandler<ActivatedEventArgs> Activated;
         public event EventHandler<DeactivatedEventArgs> Deactivated;
         public event EventHandler<ClosingEventArgs> Closing;
+
+        internal void RaiseLaunching()
+        {
+            StartupMode = StartupMode.Launch;
+            if (Launching != null)
+                Launching(this, new LaunchingEventArgs());
+        }
+
+        internal void RaiseActivated(bool isApplicationInstancePreserved)
+        {
+            StartupMode = StartupMode.Activate;
+            if (Activated != null)
+                Activated(this, new ActivatedEventArgs(isApplicationInstancePreserved));
+        }
+
+        internal void RaiseDeactivated()
+        {
+            if (Deactivated != null)
+                Deactivated(this, new DeactivatedEventArgs());
+        }
+
+        internal void RaiseClosing()
+        {
+            if (Closing != null)
+                Closing(this, new ClosingEventArgs());
+        }
     }
 
     public interface IApplicationBar
@@ -71,6 +97,12 @@ namespace Microsoft.Phone.Shell
         public bool IsEnabled { get; set; } = true;
 
         public event EventHandler Click;
+
+        internal void RaiseClick()
+        {
+            if (Click != null)
+                Click(this, EventArgs.Empty);
+        }
     }
 
     public class ApplicationBarIconButton : ApplicationBarMenuItem

@@ -1,23 +1,24 @@
 // Stands in for the phone's launchers, store licence and vibration (Microsoft.Phone.Tasks,
 // Microsoft.Phone.Marketplace, Microsoft.Devices): each prints what it would open or do.
 using System;
+using System.Windows;
 
 namespace Microsoft.Phone.Tasks
 {
     public class MarketplaceDetailTask
     {
-        public void Show() { Console.WriteLine("[task] store details page"); }
+        public void Show() { PhoneLog.Add("task: store details page"); }
     }
 
     public class MarketplaceReviewTask
     {
-        public void Show() { Console.WriteLine("[task] store review page"); }
+        public void Show() { PhoneLog.Add("task: store review page"); }
     }
 
     public class WebBrowserTask
     {
         public Uri Uri { get; set; }
-        public void Show() { Console.WriteLine("[task] browser: " + Uri); }
+        public void Show() { PhoneLog.Add("task: browser: " + Uri); }
     }
 
     public class EmailComposeTask
@@ -25,7 +26,7 @@ namespace Microsoft.Phone.Tasks
         public string To { get; set; }
         public string Subject { get; set; }
         public string Body { get; set; }
-        public void Show() { Console.WriteLine("[task] e-mail to " + To + ": " + Subject); }
+        public void Show() { PhoneLog.Add("task: e-mail to " + To + ": " + Subject); }
     }
 }
 
@@ -36,7 +37,7 @@ namespace Microsoft.Phone.Marketplace
     /// </summary>
     public class LicenseInformation
     {
-        public static bool TrialForTests = true;
+        internal static bool TrialForTests = true;
 
         public bool IsTrial()
         {
@@ -55,7 +56,7 @@ namespace Microsoft.Devices
 
         public void Start(TimeSpan duration)
         {
-            Console.WriteLine("[vibrate] " + duration.TotalMilliseconds + " ms");
+            PhoneLog.Add("vibrate: " + duration.TotalMilliseconds + " ms");
         }
     }
 }

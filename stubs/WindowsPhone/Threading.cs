@@ -21,9 +21,10 @@ namespace System.Windows.Threading
         }
 
         /// <summary>
-        /// Runs the queued work, and the work it queues, until the queue is empty.
+        /// Runs the queued work, and the work it queues, until the queue is empty. An exception
+        /// goes to the application's handler, as on the phone, and ends the app when unhandled.
         /// </summary>
-        public void Pump()
+        internal void Pump()
         {
             while (true)
             {
@@ -34,7 +35,16 @@ namespace System.Windows.Threading
                         return;
                     next = FQueue.Dequeue();
                 }
-                next();
+                try
+                {
+                    next();
+                }
+                catch (Exception e)
+                {
+                    Exception inner = e is System.Reflection.TargetInvocationException ? e.InnerException : e;
+                    if (Application.Current == null || !Application.Current.RaiseUnhandledException(inner))
+                        throw;
+                }
             }
         }
     }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace System.Windows
 {
@@ -65,16 +66,36 @@ namespace System.Windows
     {
     }
 
+    public class Setter
+    {
+        public string Property { get; set; }
+        public object Value { get; set; }
+    }
+
     public class Style
     {
+        private readonly List<Setter> FSetters = new List<Setter>();
+
+        public Type TargetType { get; set; }
+        public List<Setter> Setters { get { return FSetters; } }
     }
 
     /// <summary>
-    /// Keeps its XAML, so that one copy of its elements can be built later for each item.
+    /// Keeps its XAML and the component whose handlers its events name, so that one copy of its
+    /// elements can be built later for each item.
     /// </summary>
-    public class DataTemplate
+    public class FrameworkTemplate
     {
-        public System.Xml.Linq.XElement Xaml { get; set; }
+        internal System.Xml.Linq.XElement Xaml { get; set; }
+        internal object Component { get; set; }
+    }
+
+    public class DataTemplate : FrameworkTemplate
+    {
+        public DependencyObject LoadContent()
+        {
+            return XamlLoader.Build(Xaml, Component);
+        }
     }
 
     public class UIElement : DependencyObject
@@ -114,8 +135,39 @@ namespace System.Windows
             set { FDataContext = value; }
         }
 
+        private Dictionary<string, object> FNameScope;
+        private Dictionary<string, string> FBindings;
+
+        /// <summary>
+        /// The names registered by the XAML this element was built from.
+        /// </summary>
+        internal Dictionary<string, object> NameScope
+        {
+            get { return FNameScope ?? (FNameScope = new Dictionary<string, object>()); }
+        }
+
+        /// <summary>
+        /// The {Binding} paths of its properties, read by the host's screen print.
+        /// </summary>
+        internal Dictionary<string, string> Bindings
+        {
+            get { return FBindings ?? (FBindings = new Dictionary<string, string>()); }
+        }
+
         public event RoutedEventHandler Loaded;
         public event RoutedEventHandler Unloaded;
+
+        internal void RaiseLoaded()
+        {
+            if (Loaded != null)
+                Loaded(this, new RoutedEventArgs());
+        }
+
+        internal void RaiseUnloaded()
+        {
+            if (Unloaded != null)
+                Unloaded(this, new RoutedEventArgs());
+        }
 
         /// <summary>
         /// Makes this element the parent of a child element; other values are left alone.
@@ -129,6 +181,10 @@ namespace System.Windows
 
         public object FindName(string name)
         {
+            object found;
+            for (FrameworkElement element = this; element != null; element = element.Parent)
+                if (element.FNameScope != null && element.FNameScope.TryGetValue(name, out found))
+                    return found;
             return null;
         }
     }
@@ -168,6 +224,10 @@ namespace System.Windows
         public Application()
         {
             FCurrent = this;
+            FResources["PhoneDarkThemeVisibility"] = Visibility.Visible;
+            FResources["PhoneAccentBrush"] = new SolidColorBrush(Color.FromArgb(255, 27, 161, 226));
+            FResources["PhoneChromeBrush"] = new SolidColorBrush(Color.FromArgb(255, 31, 31, 31));
+            FResources["PhoneBackgroundBrush"] = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
         }
 
         public static Application Current { get { return FCurrent; } }
@@ -180,11 +240,28 @@ namespace System.Windows
 
         public static void LoadComponent(object component, Uri resourceLocator)
         {
+            XamlLoader.Load(component, XamlLoader.ReadResource(resourceLocator));
+        }
+
+        /// <summary>
+        /// Hands an exception from the app's own work to its handler; false when none handled it.
+        /// </summary>
+        internal bool RaiseUnhandledException(Exception exception)
+        {
+            ApplicationUnhandledExceptionEventArgs e = new ApplicationUnhandledExceptionEventArgs() { ExceptionObject = exception };
+            if (UnhandledException != null)
+                UnhandledException(this, e);
+            return e.Handled;
         }
     }
 
+    /// <summary>
+    /// The host prints each message box and answers OK, or Cancel when told so for the next one.
+    /// </summary>
     public static class MessageBox
     {
+        internal static bool CancelNext;
+
         public static MessageBoxResult Show(string messageBoxText)
         {
             return Show(messageBoxText, "", MessageBoxButton.OK);
@@ -192,17 +269,46 @@ namespace System.Windows
 
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
-            return MessageBoxResult.OK;
+            MessageBoxResult result = button == MessageBoxButton.OKCancel && CancelNext ? MessageBoxResult.Cancel : MessageBoxResult.OK;
+            if (button == MessageBoxButton.OKCancel)
+                CancelNext = false;
+            PhoneLog.Add("message: " + (caption.Length > 0 ? caption + ": " : "") + messageBoxText + " -> " + result);
+            return result;
         }
     }
 
     public static class Clipboard
     {
-        public static string Text { get; private set; }
+        internal static string Text { get; private set; }
 
         public static void SetText(string text)
         {
             Text = text;
+        }
+    }
+
+    /// <summary>
+    /// What the phone showed besides the screen (message boxes, launched tasks), for the host to
+    /// print.
+    /// </summary>
+    internal static class PhoneLog
+    {
+        private static readonly List<string> FLines = new List<string>();
+
+        public static void Add(string line)
+        {
+            lock (FLines)
+                FLines.Add(line);
+        }
+
+        public static List<string> Take()
+        {
+            lock (FLines)
+            {
+                List<string> lines = new List<string>(FLines);
+                FLines.Clear();
+                return lines;
+            }
         }
     }
 }
