@@ -240,7 +240,7 @@ namespace WP7BackupServicePhone
 
                 using (var store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    // An empty root makes the pattern "\\*", which lists the top level of the
+                    // An empty root makes the pattern "*", which lists the top level of the
                     // store.
                     var rootPath = string.Empty;
                     UploadFiles(store, rootPath, true);
@@ -258,14 +258,14 @@ namespace WP7BackupServicePhone
         {
             // Files of this folder are sent before descending, so the walk is depth-first with
             // parent files first.
-            string[] fileNames = store.GetFileNames(rootPath + "\\*");
+            string[] fileNames = store.GetFileNames(Path.Combine(rootPath, "*"));
             foreach (string filename in fileNames)
             {
                 UploadBytes(Path.Combine(rootPath, filename));
             }
             if (!resursive) return;
 
-            string[] directoryNames = store.GetDirectoryNames(rootPath + "\\*");
+            string[] directoryNames = store.GetDirectoryNames(Path.Combine(rootPath, "*"));
             foreach (string dirName in directoryNames)
             {
                 string path = Path.Combine(rootPath, dirName);
