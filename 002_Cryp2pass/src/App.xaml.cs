@@ -50,7 +50,7 @@ namespace Cryp2pass
         public static int FixEntryPanoramaItemCount = 2; //manually added panoramaItems ("overview", "favourites")
         public static int NoEntryPanoramaItemCount = 2; // panoramaItems displayed if  dynamically added datafile entry-lists are empty ("accounts", "add more tip")
         public static int PanoramaDefaultIndex = 1;
-        public static int FavouritePanoramaIndex = 1;
+        public static int FavouritePanoramaIndex = 2;
         public static int ReloadPanoramaIndex = -1;
         public static int SelectedFieldIndex = -1;
         public static int SelectedTemplateIndex = -1;

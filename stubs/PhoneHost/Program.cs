@@ -213,14 +213,18 @@ namespace PhoneHost
             Run(() => button.RaiseClick());
         }
 
+        /// <summary>
+        /// Prints the screen while the fingers are down, then lifts them.
+        /// </summary>
         private static void Pinch(double ratio)
         {
-            foreach (FrameworkElement element in Screen.Tree(Screen.Surface))
-            {
-                GestureListener listener = GestureService.FindGestureListener(element);
-                if (listener != null)
-                    Run(() => listener.Pinch(ratio));
-            }
+            List<GestureListener> listeners = Screen.Tree(Screen.Surface).Select(e => GestureService.FindGestureListener(e)).Where(l => l != null).ToList();
+            foreach (GestureListener listener in listeners)
+                Run(() => listener.PinchMove(ratio));
+            Console.WriteLine("(fingers down)");
+            Screen.Print();
+            foreach (GestureListener listener in listeners)
+                Run(() => listener.PinchEnd(ratio));
         }
 
         private static void Back()

@@ -59,15 +59,14 @@ namespace PhoneHost
         }
 
         /// <summary>
-        /// By x:Name; else a button by its label or a panorama or pivot page by its header, first
-        /// on the page shown.
+        /// What is shown, by x:Name; else a button by its label or a panorama or pivot page by its
+        /// header.
         /// </summary>
         public static FrameworkElement Find(string name)
         {
             List<FrameworkElement> visible = Tree(Surface).Where(Shown).ToList();
             FrameworkElement found = visible.FirstOrDefault(e => e.Name == name)
-                ?? visible.FirstOrDefault(e => (e is ButtonBase || e is PanoramaItem || e is PivotItem) && Label(e) == name)
-                ?? Tree(Surface).FirstOrDefault(e => e.Name == name);
+                ?? visible.FirstOrDefault(e => (e is ButtonBase || e is PanoramaItem || e is PivotItem) && Label(e) == name);
             if (found == null)
                 throw new UserError("nothing named " + name);
             return found;

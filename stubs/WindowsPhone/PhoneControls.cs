@@ -295,18 +295,28 @@ namespace Microsoft.Phone.Controls
         public event EventHandler<PinchGestureEventArgs> PinchCompleted;
 
         /// <summary>
-        /// Two fingers that start 100 apart and end ratio times as far apart.
+        /// Two fingers that start 100 apart and move until they are ratio times as far apart.
         /// </summary>
-        internal void Pinch(double ratio)
+        internal void PinchMove(double ratio)
         {
-            Point[] start = { new Point(100, 100), new Point(200, 100) };
-            Point[] end = { new Point(150 - 50 * ratio, 100), new Point(150 + 50 * ratio, 100) };
             if (PinchStarted != null)
-                PinchStarted(this, new PinchStartedGestureEventArgs(start));
+                PinchStarted(this, new PinchStartedGestureEventArgs(Fingers(1)));
             if (PinchDelta != null)
-                PinchDelta(this, new PinchGestureEventArgs(end, ratio));
+                PinchDelta(this, new PinchGestureEventArgs(Fingers(ratio), ratio));
+        }
+
+        /// <summary>
+        /// The fingers leave the screen.
+        /// </summary>
+        internal void PinchEnd(double ratio)
+        {
             if (PinchCompleted != null)
-                PinchCompleted(this, new PinchGestureEventArgs(end, ratio));
+                PinchCompleted(this, new PinchGestureEventArgs(Fingers(ratio), ratio));
+        }
+
+        private static Point[] Fingers(double ratio)
+        {
+            return new[] { new Point(150 - 50 * ratio, 100), new Point(150 + 50 * ratio, 100) };
         }
     }
 

@@ -15,8 +15,7 @@ namespace Cryp2pass.Tests
         {
             using (BackupServerProcess server = new BackupServerProcess())
             {
-                string store = PhoneSession.NewStore();
-                PhoneSession.Run(store, "type passwordBox1 secret", "type pbPasswordAgain secret", "tap btnLogin", "exit");
+                string store = PhoneSession.NewSafe();
 
                 string[] backup = PhoneSession.Run(store, Login[0], Login[1], OpenBackupPage[0], OpenBackupPage[1],
                     "type txtIp 127.0.0.1:" + server.Port, "tap btnBackup", "wait 2", "back", "select PanoramaControl 1", "item AllEntries 0 delete", "exit");

@@ -16,6 +16,24 @@ namespace Cryp2pass.Tests
             return Path.Combine(Path.GetTempPath(), "cryp2pass-test-" + Guid.NewGuid().ToString("N"));
         }
 
+        /// <summary>
+        /// A store with the sample safe of a first start under the password "secret".
+        /// </summary>
+        public static string NewSafe()
+        {
+            string store = NewStore();
+            Run(store, "type passwordBox1 secret", "type pbPasswordAgain secret", "tap btnLogin", "exit");
+            return store;
+        }
+
+        /// <summary>
+        /// Unlocks the safe of NewSafe, then types the commands in.
+        /// </summary>
+        public static string[] Unlocked(string store, params string[] commands)
+        {
+            return Run(store, new[] { "type passwordBox1 secret", "tap btnLogin" }.Concat(commands).ToArray());
+        }
+
         public static string[] Run(string store, params string[] commands)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(PhoneHost.Program).Assembly.Location + "\"")
@@ -31,7 +49,7 @@ namespace Cryp2pass.Tests
                 host.StandardInput.Close();
                 string output = host.StandardOutput.ReadToEnd();
                 host.WaitForExit();
-                return output.Split(new[] { "\n> " }, StringSplitOptions.None);
+                return output.Split(new[] { "\n> " }, StringSplitOptions.None).Select(screen => screen.TrimEnd('\n') + "\n").ToArray();
             }
         }
     }

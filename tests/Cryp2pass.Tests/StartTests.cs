@@ -29,8 +29,7 @@ namespace Cryp2pass.Tests
         [Fact]
         public void UnlockRefusesAWrongPasswordAndOpensWithTheRightOne()
         {
-            string store = PhoneSession.NewStore();
-            PhoneSession.Run(store, "type passwordBox1 secret", "type pbPasswordAgain secret", "tap btnLogin", "exit");
+            string store = PhoneSession.NewSafe();
 
             string[] screens = PhoneSession.Run(store, "type passwordBox1 guess", "tap btnLogin", "type passwordBox1 secret", "tap btnLogin");
 
