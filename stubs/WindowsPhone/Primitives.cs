@@ -20,7 +20,7 @@ namespace System.Windows.Controls.Primitives
 
     public class ToggleButton : ButtonBase
     {
-        public bool? IsChecked { get; set; }
+        public bool? IsChecked { get; set; } = false;
     }
 
     public class Selector : ItemsControl
