@@ -122,6 +122,9 @@ namespace Cryp2pass
                 {
                     EntryList itemList = App.ViewModel.ListContainer.itemList[App.SelectedGroupIndex];
                     App.ViewModel.EditEntryFields.assign(itemList.TemplateFields);
+                    // The template page edits the template named after the group.
+                    App.ViewModel.EditTemplateList.assign(App.ViewModel.ListContainer.Templates);
+                    App.SelectedTemplateIndex = App.ViewModel.EditTemplateList.SortedItems.FindIndex(t => t.TemplateName == itemList.GroupName);
                     this.NavigationService.Navigate(new Uri("/TemplateEditPage.xaml" + "?editKind=" + App.TEMPLATE_EDIT, UriKind.Relative));
                 }
             }

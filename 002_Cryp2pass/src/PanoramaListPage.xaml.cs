@@ -322,6 +322,9 @@ namespace Cryp2pass
 
         private void SaveGroup(object sender, PropertyChangedEventArgs e)
         {
+            // Unsubscribes itself, so a later save from the edit groups page reaches that page's
+            // handler with its group index.
+            App.SaveGroupEvent -= new PropertyChangedEventHandler(SaveGroup);
             // A group index of -1 means a new group is being created, so a panorama page and an
             // entry list are added for it. Otherwise only the store is saved.
             if (App.SelectedGroupIndex == -1)
@@ -341,13 +344,15 @@ namespace Cryp2pass
             MessageBoxResult val = MessageBox.Show("Do you really want to delete " + App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount].GroupName + "? All entries will also be deleted!", "Delete Group", MessageBoxButton.OKCancel);
             if (val == MessageBoxResult.Cancel)
                 return;
-            for (int i = 1; i < App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount].SortedItems.Count; i++)
+            for (int i = 0; i < App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount].SortedItems.Count; i++)
             {
                 Entry entry = App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount].SortedItems[i];
                 if (entry.Favourite == true)
                 {
                     App.ViewModel.FavouritesList.RemoveEntry(entry);
                 }
+                App.ViewModel.RemoveEntryFromAllByKeyList(entry);
+                App.ViewModel.AllEntriesList.RemoveEntry(entry);
             }
             App.ViewModel.ListContainer.RemoveEntryList(App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount]);
             // The panorama page is removed after its entry list, and the selection moves to the
@@ -721,6 +726,9 @@ namespace Cryp2pass
                     PanoramaControl.Items.Remove(PanoramaControl.Items[PanoramaControl.Items.Count - 1]);
                 }
             }
+            // Cleared first, or loadDataFromFile keeps the loaded data and DataListChanged never
+            // adds the pages back.
+            App.DataIsLoaded = false;
             App.loadDataFromFile(App.DatabasePasswordHash);
             this.Dispatcher.BeginInvoke(PageLoaded);
         }

@@ -83,10 +83,18 @@ namespace PhoneHost
                 if (e.Visibility == Visibility.Collapsed)
                     return false;
                 Selector pages = e.Parent as Selector;
-                if ((pages is Panorama || pages is Pivot) && pages.Items.IndexOf(e) != Math.Max(0, pages.SelectedIndex))
+                if ((pages is Panorama || pages is Pivot) && pages.Items.IndexOf(e) != ShownPage(pages))
                     return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The panorama or pivot page shown: the selected one, else the nearest there is.
+        /// </summary>
+        private static int ShownPage(Selector pages)
+        {
+            return Math.Max(0, Math.Min(pages.SelectedIndex, pages.Items.Count - 1));
         }
 
         public static string Label(FrameworkElement element)
@@ -187,7 +195,7 @@ namespace PhoneHost
             {
                 Selector pages = (Selector)element;
                 return name + (element is Panorama ? "panorama: " : "pivot: ") + string.Join(" | ", pages.Items.OfType<FrameworkElement>()
-                    .Select((p, i) => i == Math.Max(0, pages.SelectedIndex) ? "*" + Label(p) + "*" : Label(p)));
+                    .Select((p, i) => i == ShownPage(pages) ? "*" + Label(p) + "*" : Label(p)));
             }
             LongListSelector grouped = element as LongListSelector;
             if (grouped != null)
