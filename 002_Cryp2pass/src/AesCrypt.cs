@@ -100,8 +100,6 @@ namespace Cryp2pass
 
                 MemoryStream lExtendedEncryptedStream = new MemoryStream(ret);
                 byte[] num2 = lHMACSHA1.ComputeHash(lExtendedEncryptedStream);
-
-                lEncryptedString = Convert.ToBase64String(num2);
             }
 
             return (lEncryptedString);

@@ -37,13 +37,35 @@ namespace System.Windows.Controls
                 handler(this, new RoutedEventArgs());
         }
 
+        private FrameworkElement FTemplateRoot;
+
+        /// <summary>
+        /// Builds the template of the default style that DefaultStyleKey names, from the
+        /// Themes/generic.xaml of that type's assembly; false when there is none.
+        /// </summary>
+        public bool ApplyTemplate()
+        {
+            Type key = DefaultStyleKey as Type;
+            Style style = key == null ? null : XamlLoader.DefaultStyle(key);
+            Setter template = style == null ? null : style.Setters.Find(s => s.Property == "Template");
+            if (template == null || FTemplateRoot != null)
+                return false;
+            FTemplateRoot = XamlLoader.Build(((ControlTemplate)template.Value).Xaml, this);
+            Adopt(FTemplateRoot);
+            OnApplyTemplate();
+            return true;
+        }
+
         public virtual void OnApplyTemplate()
         {
         }
 
         protected DependencyObject GetTemplateChild(string childName)
         {
-            return null;
+            object child = null;
+            if (FTemplateRoot != null)
+                FTemplateRoot.NameScope.TryGetValue(childName, out child);
+            return child as DependencyObject;
         }
     }
 
@@ -118,7 +140,7 @@ namespace System.Windows.Controls
 
     public class TextBlock : FrameworkElement
     {
-        public string Text { get; set; }
+        public string Text { get; set; } = "";
     }
 
     public class TextChangedEventArgs : RoutedEventArgs

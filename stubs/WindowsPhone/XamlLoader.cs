@@ -34,6 +34,20 @@ namespace System.Windows
                 return stream == null ? null : XDocument.Load(stream).Root;
         }
 
+        /// <summary>
+        /// The default style of a control type, from Themes/generic.xaml in its assembly.
+        /// </summary>
+        public static Style DefaultStyle(Type key)
+        {
+            XElement root = ReadResource(new Uri("/" + key.Assembly.GetName().Name + ";component/Themes/generic.xaml", UriKind.Relative));
+            if (root == null)
+                return null;
+            ResourceDictionary styles = new ResourceDictionary();
+            Load(styles, root);
+            object style;
+            return styles.TryGetValue(key, out style) ? style as Style : null;
+        }
+
         public static void Load(object component, XElement root)
         {
             Apply(component, root, component, component as FrameworkElement);
