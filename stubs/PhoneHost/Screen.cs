@@ -220,7 +220,7 @@ namespace PhoneHost
                 return string.IsNullOrEmpty(text) ? null : name + "text: " + text;
             }
             if (element is ToggleSwitch)
-                return name + "switch: " + (((ToggleSwitch)element).IsChecked == true ? "on" : "off") + " " + ((ToggleSwitch)element).Header;
+                return name + "switch: " + (((ToggleSwitch)element).IsChecked == true ? "on" : "off");
             if (element is ButtonBase)
                 return name + "[" + Label(element) + "]" + state;
             if (element is RangeBase && !(element is ProgressBar))

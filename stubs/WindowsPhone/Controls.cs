@@ -9,8 +9,6 @@ using System.Windows.Navigation;
 
 namespace System.Windows.Controls
 {
-    public enum Orientation { Vertical, Horizontal }
-
     public class Control : FrameworkElement
     {
         private bool FIsEnabled = true;
@@ -131,7 +129,6 @@ namespace System.Windows.Controls
 
     public class ContentPresenter : FrameworkElement
     {
-        public object Content { get; set; }
     }
 
     public class ItemsPresenter : FrameworkElement
@@ -208,12 +205,10 @@ namespace System.Windows.Controls
         }
 
         public UIElementCollection Children { get { return FChildren; } }
-        public Brush Background { get; set; }
     }
 
     public class StackPanel : Panel
     {
-        public Orientation Orientation { get; set; }
     }
 
     public struct GridLength
@@ -289,14 +284,6 @@ namespace System.Windows.Controls
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
-        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
-        {
-            RemovedItems = removedItems;
-            AddedItems = addedItems;
-        }
-
-        public IList RemovedItems { get; private set; }
-        public IList AddedItems { get; private set; }
     }
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);

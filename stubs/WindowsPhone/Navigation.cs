@@ -38,21 +38,12 @@ namespace System.Windows.Navigation
         public IDictionary<string, string> QueryString { get; private set; }
     }
 
-    public enum NavigationMode { New, Back }
-
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(Uri uri, object content, NavigationMode mode, bool isNavigationInitiator)
+        public NavigationEventArgs(bool isNavigationInitiator)
         {
-            Uri = uri;
-            Content = content;
-            NavigationMode = mode;
             IsNavigationInitiator = isNavigationInitiator;
         }
-
-        public Uri Uri { get; private set; }
-        public object Content { get; private set; }
-        public NavigationMode NavigationMode { get; private set; }
 
         /// <summary>
         /// False when the app comes back from outside, as after a deactivation.
@@ -64,14 +55,6 @@ namespace System.Windows.Navigation
 
     public class NavigatingCancelEventArgs : EventArgs
     {
-        public NavigatingCancelEventArgs(Uri uri, NavigationMode mode)
-        {
-            Uri = uri;
-            NavigationMode = mode;
-        }
-
-        public Uri Uri { get; private set; }
-        public NavigationMode NavigationMode { get; private set; }
         public bool Cancel { get; set; }
     }
 

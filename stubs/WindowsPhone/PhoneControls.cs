@@ -67,14 +67,14 @@ namespace Microsoft.Phone.Controls
 
         public bool Navigate(Uri source)
         {
-            Dispatcher.BeginInvoke(() => Show(CreatePage(source), source, NavigationMode.New));
+            Dispatcher.BeginInvoke(() => Show(CreatePage(source), source, true));
             return true;
         }
 
         public void GoBack()
         {
             KeyValuePair<PhoneApplicationPage, Uri> previous = FBackStack.Pop();
-            Dispatcher.BeginInvoke(() => Show(previous.Key, previous.Value, NavigationMode.Back));
+            Dispatcher.BeginInvoke(() => Show(previous.Key, previous.Value, false));
         }
 
         private PhoneApplicationPage CreatePage(Uri source)
@@ -93,18 +93,21 @@ namespace Microsoft.Phone.Controls
             return (PhoneApplicationPage)Activator.CreateInstance(type);
         }
 
-        private void Show(PhoneApplicationPage page, Uri source, NavigationMode mode)
+        /// <summary>
+        /// Shows the page; a forward navigation keeps the old page for Back.
+        /// </summary>
+        private void Show(PhoneApplicationPage page, Uri source, bool forward)
         {
             PhoneApplicationPage old = Content as PhoneApplicationPage;
-            NavigationEventArgs e = new NavigationEventArgs(source, page, mode, true);
+            NavigationEventArgs e = new NavigationEventArgs(true);
             if (old != null)
             {
-                NavigatingCancelEventArgs cancel = new NavigatingCancelEventArgs(source, mode);
+                NavigatingCancelEventArgs cancel = new NavigatingCancelEventArgs();
                 old.OnNavigatingFrom(cancel);
                 if (cancel.Cancel)
                     return;
                 old.OnNavigatedFrom(e);
-                if (mode == NavigationMode.New)
+                if (forward)
                     FBackStack.Push(new KeyValuePair<PhoneApplicationPage, Uri>(old, FSource));
             }
             Dictionary<string, string> query = new Dictionary<string, string>();
@@ -132,7 +135,7 @@ namespace Microsoft.Phone.Controls
         {
             PhoneApplicationPage page = Content as PhoneApplicationPage;
             if (page != null)
-                page.OnNavigatedFrom(new NavigationEventArgs(new Uri("app://external/"), null, NavigationMode.New, false));
+                page.OnNavigatedFrom(new NavigationEventArgs(false));
         }
 
         /// <summary>
@@ -142,7 +145,7 @@ namespace Microsoft.Phone.Controls
         {
             PhoneApplicationPage page = Content as PhoneApplicationPage;
             if (page != null)
-                page.OnNavigatedTo(new NavigationEventArgs(FSource, page, NavigationMode.Back, false));
+                page.OnNavigatedTo(new NavigationEventArgs(false));
         }
     }
 
@@ -153,8 +156,6 @@ namespace Microsoft.Phone.Controls
     public class Panorama : Selector
     {
         private object FDefaultItem;
-
-        public string Title { get; set; }
 
         /// <summary>
         /// The item the panorama opens on.
@@ -177,7 +178,6 @@ namespace Microsoft.Phone.Controls
 
     public class Pivot : Selector
     {
-        public string Title { get; set; }
     }
 
     public class PivotItem : ContentControl
@@ -191,7 +191,6 @@ namespace Microsoft.Phone.Controls
 
         public IEnumerable ItemsSource { get; set; }
         public DataTemplate ItemTemplate { get; set; }
-        public DataTemplate GroupHeaderTemplate { get; set; }
 
         public object SelectedItem
         {
@@ -200,10 +199,9 @@ namespace Microsoft.Phone.Controls
             {
                 if (value == FSelectedItem)
                     return;
-                object removed = FSelectedItem;
                 FSelectedItem = value;
                 if (SelectionChanged != null)
-                    SelectionChanged(this, new SelectionChangedEventArgs(removed == null ? new object[0] : new[] { removed }, value == null ? new object[0] : new[] { value }));
+                    SelectionChanged(this, new SelectionChangedEventArgs());
             }
         }
 
@@ -212,24 +210,19 @@ namespace Microsoft.Phone.Controls
 
     public class ListPicker : Selector
     {
-        public object Header { get; set; }
-        public DataTemplate FullModeItemTemplate { get; set; }
     }
 
     public class ToggleSwitch : ToggleButton
     {
-        public object Header { get; set; }
     }
 
     public class DateTimeValueChangedEventArgs : EventArgs
     {
-        public DateTimeValueChangedEventArgs(DateTime? oldDateTime, DateTime? newDateTime)
+        public DateTimeValueChangedEventArgs(DateTime? newDateTime)
         {
-            OldDateTime = oldDateTime;
             NewDateTime = newDateTime;
         }
 
-        public DateTime? OldDateTime { get; private set; }
         public DateTime? NewDateTime { get; private set; }
     }
 
@@ -244,10 +237,9 @@ namespace Microsoft.Phone.Controls
             {
                 if (value == FValue)
                     return;
-                DateTime? old = FValue;
                 FValue = value;
                 if (ValueChanged != null)
-                    ValueChanged(this, new DateTimeValueChangedEventArgs(old, value));
+                    ValueChanged(this, new DateTimeValueChangedEventArgs(value));
             }
         }
 
@@ -323,11 +315,6 @@ namespace Microsoft.Phone.Controls
     public static class GestureService
     {
         private static readonly ConditionalWeakTable<DependencyObject, GestureListener> FListeners = new ConditionalWeakTable<DependencyObject, GestureListener>();
-
-        public static GestureListener GetGestureListener(DependencyObject element)
-        {
-            return FListeners.GetValue(element, e => new GestureListener());
-        }
 
         /// <summary>
         /// The element's listener, or null when it has none.

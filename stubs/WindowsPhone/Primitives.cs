@@ -34,11 +34,9 @@ namespace System.Windows.Controls.Primitives
             {
                 if (value == FSelectedIndex)
                     return;
-                object removed = SelectedItem;
                 FSelectedIndex = value;
-                object added = SelectedItem;
                 if (SelectionChanged != null)
-                    SelectionChanged(this, new SelectionChangedEventArgs(removed == null ? new object[0] : new[] { removed }, added == null ? new object[0] : new[] { added }));
+                    SelectionChanged(this, new SelectionChangedEventArgs());
             }
         }
 
@@ -55,20 +53,16 @@ namespace System.Windows.Controls.Primitives
     {
         private double FValue;
 
-        public double Minimum { get; set; }
-        public double Maximum { get; set; } = 1;
-        public double SmallChange { get; set; }
-        public double LargeChange { get; set; }
-
         public double Value
         {
             get { return FValue; }
             set
             {
-                double old = FValue;
-                FValue = Math.Max(Minimum, Math.Min(Maximum, value));
-                if (FValue != old && ValueChanged != null)
-                    ValueChanged(this, new RoutedPropertyChangedEventArgs<double>(old, FValue));
+                if (value == FValue)
+                    return;
+                FValue = value;
+                if (ValueChanged != null)
+                    ValueChanged(this, new RoutedPropertyChangedEventArgs<double>(value));
             }
         }
 

@@ -1,4 +1,5 @@
-// The phone stand-in's host hooks are internal: the host (PhoneHost) and the tests drive it.
+// Part of the stand-in for the phone: its host hooks are internal, for the host (PhoneHost) and
+// the tests that drive it.
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PhoneHost")]

@@ -109,9 +109,6 @@ namespace Microsoft.Phone.Shell
     {
         public ApplicationBarIconButton(Uri iconUri) : base(null)
         {
-            IconUri = iconUri;
         }
-
-        public Uri IconUri { get; set; }
     }
 }

@@ -25,7 +25,6 @@ namespace Microsoft.Phone.Tasks
     {
         public string To { get; set; }
         public string Subject { get; set; }
-        public string Body { get; set; }
         public void Show() { PhoneLog.Add("task: e-mail to " + To + ": " + Subject); }
     }
 }

@@ -10,7 +10,6 @@ namespace System.Windows
 {
     public enum Visibility { Visible, Collapsed }
     public enum HorizontalAlignment { Left, Center, Right, Stretch }
-    public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum MessageBoxButton { OK, OKCancel }
     public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2 }
 
@@ -50,13 +49,11 @@ namespace System.Windows
 
     public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs
     {
-        public RoutedPropertyChangedEventArgs(T oldValue, T newValue)
+        public RoutedPropertyChangedEventArgs(T newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public T OldValue { get; private set; }
         public T NewValue { get; private set; }
     }
 
@@ -114,11 +111,7 @@ namespace System.Windows
         public FrameworkElement Parent { get; internal set; }
         public Thickness Margin { get; set; }
         public double Width { get; set; }
-        public double Height { get; set; }
-        public double ActualWidth { get { return Width; } }
         public HorizontalAlignment HorizontalAlignment { get; set; }
-        public VerticalAlignment VerticalAlignment { get; set; }
-        public Style Style { get; set; }
 
         public ResourceDictionary Resources
         {

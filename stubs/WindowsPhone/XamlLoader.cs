@@ -130,8 +130,6 @@ namespace System.Windows
                 PropertyInfo property = type.GetProperty(name);
                 if (property == null || !property.CanWrite)
                     continue;
-                if (name == "Name")
-                    Register(scope, attribute.Value, target);
                 object value;
                 if (attribute.Value.StartsWith("{"))
                     ApplyMarkup(target, property, attribute.Value, component);
