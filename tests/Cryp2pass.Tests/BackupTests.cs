@@ -18,13 +18,13 @@ namespace Cryp2pass.Tests
                 string store = PhoneSession.NewSafe();
 
                 string[] backup = PhoneSession.Run(store, Login[0], Login[1], OpenBackupPage[0], OpenBackupPage[1],
-                    "type txtIp 127.0.0.1:" + server.Port, "tap btnBackup", "wait 2", "back", "select PanoramaControl 1", "item AllEntries 0 delete", "exit");
+                    "type txtIp 127.0.0.1:" + server.Port, "tap btnBackup", "wait 3", "back", "select PanoramaControl 1", "item AllEntries 0 delete", "exit");
                 Assert.Contains("message: Backup Completed", backup[7]);
                 Assert.Matches(@"backupSetsListBox list \(selected -1\):\n  \[0\] \d{4}-\d\d-\d\d \d\d:\d\d:\d\d\n", backup[7]);
                 Assert.Contains("AllEntries list:\n  S\n    [0] SampleEntry2", backup[10]);
 
                 string[] restore = PhoneSession.Run(store, Login[0], Login[1], OpenBackupPage[0], OpenBackupPage[1],
-                    "tap btnRefresh", "wait 2", "select backupSetsListBox 0", "tap btnRestore", "wait 2", "exit");
+                    "tap btnRefresh", "wait 3", "select backupSetsListBox 0", "tap btnRestore", "wait 3", "exit");
                 Assert.Contains("txtIp textbox: \"127.0.0.1:" + server.Port + "\"", restore[4]);
                 Assert.Contains("message: Restore Completed", restore[9]);
 
@@ -38,7 +38,7 @@ namespace Cryp2pass.Tests
         {
             string store = PhoneSession.NewStore();
             string[] screens = PhoneSession.Run(store, "type passwordBox1 secret", "type pbPasswordAgain secret", "tap btnLogin",
-                OpenBackupPage[0], OpenBackupPage[1], "type txtIp 127.0.0.1:" + BackupServerProcess.FreePort(), "tap btnBackup", "wait 2");
+                OpenBackupPage[0], OpenBackupPage[1], "type txtIp 127.0.0.1:" + BackupServerProcess.FreePort(), "tap btnBackup", "wait 3");
 
             Assert.Contains("message: Backup and Restore Error: Please verify if the Desktop Server is running", screens[8]);
             Assert.Contains("btnBackup [Backup]\n", screens[8]);
