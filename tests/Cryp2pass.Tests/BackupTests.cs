@@ -23,13 +23,15 @@ namespace Cryp2pass.Tests
                 Assert.Matches(@"backupSetsListBox list \(selected -1\):\n  \[0\] \d{4}-\d\d-\d\d \d\d:\d\d:\d\d\n", backup[7]);
                 Assert.Contains("AllEntries list:\n  S\n    [0] SampleEntry2", backup[10]);
 
-                string[] restore = PhoneSession.Run(store, Login[0], Login[1], OpenBackupPage[0], OpenBackupPage[1],
+                string[] restore = PhoneSession.Run(store, Login[0], Login[1], "select PanoramaControl 3", "select LoginsListBox 0",
+                    "appbar Favourite", "back", OpenBackupPage[0], OpenBackupPage[1],
                     "tap btnRefresh", "wait 3", "select backupSetsListBox 0", "tap btnRestore", "wait 3", "exit");
-                Assert.Contains("txtIp textbox: \"127.0.0.1:" + server.Port + "\"", restore[4]);
-                Assert.Contains("message: Restore Completed", restore[9]);
+                Assert.Contains("txtIp textbox: \"127.0.0.1:" + server.Port + "\"", restore[8]);
+                Assert.Contains("message: Restore Completed", restore[13]);
 
-                string[] next = PhoneSession.Run(store, Login[0], Login[1]);
+                string[] next = PhoneSession.Run(store, Login[0], Login[1], "select PanoramaControl 2");
                 Assert.Contains("[0] SampleEntry1\n    [1] SampleEntry2", next[2]);
+                Assert.EndsWith("FavouritesListBox list (selected -1):\n  [0] SampleEntry2\n", next[3]);
             }
         }
 
