@@ -95,11 +95,6 @@ namespace Cryp2pass
                 lEncryptedString = Convert.ToBase64String(ret);
 
                 burn(aAes.Key);
-
-                HMACSHA1 lHMACSHA1 = new HMACSHA1(lKey.GetBytes(64));
-
-                MemoryStream lExtendedEncryptedStream = new MemoryStream(ret);
-                byte[] num2 = lHMACSHA1.ComputeHash(lExtendedEncryptedStream);
             }
 
             return (lEncryptedString);
