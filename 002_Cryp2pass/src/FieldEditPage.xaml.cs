@@ -81,6 +81,8 @@ namespace Cryp2pass {
             base.OnNavigatedFrom (e);
             // unsubscribe, we are not deactive when the Popup is open 
             App.ReactivatedEvent -= ReactivatedEvent;
+            // a left page must not refill from a later reload of the data
+            App.DataListChanged -= DataListChanged;
             
             State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
             State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;

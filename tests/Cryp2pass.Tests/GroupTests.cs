@@ -52,22 +52,26 @@ namespace Cryp2pass.Tests
             string store = PhoneSession.NewSafe();
             string[] screens = PhoneSession.Unlocked(store, "select PanoramaControl 3", "tap btnEditGroupsAccounts", "select PanoramaControl 4",
                 "tap New Group", "type txtGroupName Cards", "appbar Save", Menu[0], "select MenuListBox 2",
-                "select GroupsListBox 1", "type txtGroupName Purse", "appbar Save", "appbar Close", "select MenuListBox 2",
+                "select GroupsListBox 1", "type txtGroupName Purse", "tap btnAddField", "type txtFieldName Card", "appbar Set",
+                "select EntryFieldsListBox 0", "type txtFieldValue 42", "appbar Set", "appbar Save", "appbar Close", "select MenuListBox 2",
                 "item GroupsListBox 0 edit template", "tap btnAddField", "type txtFieldName Login", "appbar Set", "appbar Set",
                 "answer cancel", "item GroupsListBox 2 delete", "item GroupsListBox 2 delete", "appbar Close", "exit");
 
             Assert.Contains("GroupsListBox list (selected -1):\n  [0] accounts\n  [1] Wallet\n  [2] Cards", screens[10]);
             Assert.Contains("txtGroupName textbox: \"Wallet\"", screens[11]);
-            Assert.Contains("GroupsListBox list (selected -1):\n  [0] accounts\n  [1] Purse\n  [2] Cards", screens[13]);
-            Assert.Contains("PanoramaControl panorama: *menu* | all | favourites | accounts | Purse | Cards\n", screens[14]);
-            Assert.Contains("txtTemplateName textbox: \"accounts\"", screens[16]);
-            Assert.Contains("message: Delete Group: Do you really want to delete Cards? -> Cancel", screens[22]);
-            Assert.Contains("GroupsListBox list (selected -1):\n  [0] accounts\n  [1] Purse\nappbar", screens[23]);
-            Assert.Contains("PanoramaControl panorama: *menu* | all | favourites | accounts | Purse\n", screens[24]);
+            Assert.Contains("GroupsListBox list (selected -1):\n  [0] accounts\n  [1] Purse\n  [2] Cards", screens[19]);
+            Assert.DoesNotContain("message:", screens[19]);
+            Assert.Contains("PanoramaControl panorama: *menu* | all | favourites | accounts | Purse | Cards\n", screens[20]);
+            Assert.Contains("txtTemplateName textbox: \"accounts\"", screens[22]);
+            Assert.Contains("message: Delete Group: Do you really want to delete Cards? -> Cancel", screens[28]);
+            Assert.Contains("GroupsListBox list (selected -1):\n  [0] accounts\n  [1] Purse\nappbar", screens[29]);
+            Assert.Contains("PanoramaControl panorama: *menu* | all | favourites | accounts | Purse\n", screens[30]);
 
-            string[] next = PhoneSession.Unlocked(store, Menu[0], "select MenuListBox 1", "select TemplatesListBox 0");
+            string[] next = PhoneSession.Unlocked(store, Menu[0], "select MenuListBox 1", "select TemplatesListBox 0", "back", "back",
+                "select MenuListBox 2", "select GroupsListBox 1", "select EntryFieldsListBox 0");
             Assert.Contains("PanoramaControl panorama: *menu* | all | favourites | accounts | Purse\n", next[3]);
             Assert.Contains("[0] Password\n  [1] Url\n  [2] Login\n", next[5]);
+            Assert.Contains("txtFieldName textbox: \"Card\"\ntbFieldValue text: Value\ntxtFieldValue textbox: \"42\"", next[10]);
         }
 
         [Fact]
