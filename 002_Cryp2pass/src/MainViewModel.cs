@@ -107,7 +107,9 @@ namespace Cryp2pass
 
         public void AddAllEntriesListToAllByKeyList()
         {
-            foreach (Entry entry in AllEntriesList.itemList)
+            // SortedItems, unlike itemList, exists before any entry is added, so an empty safe
+            // loads too.
+            foreach (Entry entry in AllEntriesList.SortedItems)
             {
                 AddEntryToAllByKeyList(entry);
             }

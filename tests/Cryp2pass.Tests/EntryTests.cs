@@ -82,6 +82,7 @@ namespace Cryp2pass.Tests
             Assert.EndsWith("FavouritesListBox list (selected -1):\n", screens[7]);
             Assert.Contains("AllEntries list:\nmessage: Delete Entry: Do you really want to delete SampleEntry1? -> OK", screens[9]);
             string[] next = PhoneSession.Unlocked(store, "select PanoramaControl 3");
+            Assert.EndsWith("AllEntries list:\n", next[2]);
             Assert.EndsWith("LoginsListBox list (selected -1):\n", next[3]);
         }
     }
