@@ -590,6 +590,9 @@ namespace Cryp2pass
 
         private void editField_Click(object sender, RoutedEventArgs e)
         {
+            // Selects the field's row, so FieldListBox_SelectionChanged opens it as a tap on the
+            // row does.
+            EntryFieldsListBox.SelectedItem = (sender as FrameworkElement).DataContext;
         }
 
         private void deleteField_Click(object sender, RoutedEventArgs e)

@@ -56,7 +56,7 @@ namespace Cryp2pass.Tests
         {
             string store = PhoneSession.NewSafe();
             string[] screens = PhoneSession.Unlocked(store,
-                "select PanoramaControl 3", "select LoginsListBox 0", "appbar Edit", "select EntryFieldsListBox 0",
+                "select PanoramaControl 3", "select LoginsListBox 0", "appbar Edit", "item EntryFieldsListBox 0 Edit",
                 "type txtFieldName Web", "type txtFieldValue http://web.example", "check toggleSwitchIsPasswordGen on", "appbar Set",
                 "answer cancel", "item EntryFieldsListBox 2 Delete", "item EntryFieldsListBox 2 Delete", "appbar Save", "exit");
 
