@@ -205,7 +205,7 @@ namespace PhoneHost
             PhoneApplicationPage page = Screen.Page;
             IApplicationBar bar = page == null ? null : page.ApplicationBar;
             ApplicationBarMenuItem button = bar == null || !bar.IsVisible ? null
-                : bar.Buttons.Cast<ApplicationBarMenuItem>().Concat(bar.MenuItems.Cast<ApplicationBarMenuItem>()).FirstOrDefault(b => b.Text == text);
+                : Screen.AppBarItems(bar).FirstOrDefault(b => b.Text == text);
             if (button == null)
                 throw new UserError("no app bar button " + text);
             if (!button.IsEnabled)

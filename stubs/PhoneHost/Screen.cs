@@ -174,11 +174,18 @@ namespace PhoneHost
             }
             IApplicationBar bar = popup == null && Page != null ? Page.ApplicationBar : null;
             if (bar != null && bar.IsVisible && bar.Buttons.Count + bar.MenuItems.Count > 0)
-                Console.WriteLine("appbar: " + string.Join(" ", bar.Buttons.Cast<ApplicationBarMenuItem>().Concat(bar.MenuItems.Cast<ApplicationBarMenuItem>())
-                    .Select(b => "[" + b.Text + (b.IsEnabled ? "" : " (disabled)") + "]")));
+                Console.WriteLine("appbar: " + string.Join(" ", AppBarItems(bar).Select(b => "[" + b.Text + (b.IsEnabled ? "" : " (disabled)") + "]")));
             if (Clipboard.Text != null)
                 Console.WriteLine("clipboard: " + Clipboard.Text);
             PrintLog();
+        }
+
+        /// <summary>
+        /// The app bar's buttons, then its menu items.
+        /// </summary>
+        public static IEnumerable<ApplicationBarMenuItem> AppBarItems(IApplicationBar bar)
+        {
+            return bar.Buttons.Cast<ApplicationBarMenuItem>().Concat(bar.MenuItems.Cast<ApplicationBarMenuItem>());
         }
 
         public static void PrintLog()

@@ -82,7 +82,7 @@ namespace Microsoft.Phone.Controls
             string path = source.OriginalString.Split('?')[0].TrimStart('/');
             Assembly app = Application.Current.GetType().Assembly;
             XElement root = XamlLoader.ReadResource(new Uri("/" + app.GetName().Name + ";component/" + path, UriKind.Relative));
-            Type type = root == null ? null : app.GetType((string)root.Attribute(XNamespace.Get("http://schemas.microsoft.com/winfx/2006/xaml") + "Class"));
+            Type type = root == null ? null : app.GetType((string)root.Attribute(XamlLoader.X + "Class"));
             if (type == null)
             {
                 NavigationFailedEventArgs e = new NavigationFailedEventArgs() { Exception = new InvalidOperationException("No page at " + source) };

@@ -19,7 +19,7 @@ namespace System.Windows
 {
     internal static class XamlLoader
     {
-        private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
+        internal static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
         private static readonly string[] DefaultNamespaces = { "System.Windows.Controls", "System.Windows.Controls.Primitives", "System.Windows" };
         private const BindingFlags Instance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
