@@ -61,8 +61,8 @@ namespace Cryp2pass
         {
             // SelectedPanoramaIndex counts the panorama items that hold no entries, so subtracting
             // NoEntryPanoramaItemCount gives the itemList index; a negative result means no entry
-            // list is selected and the page stays unfilled.
-            if ((App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount) < 0)
+            // list is selected: an edit page then stays unfilled, and a new entry starts in accounts.
+            if (editKindId != App.ENTRY_NEW && (App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount) < 0)
             {
                 return;
             }

@@ -5,26 +5,31 @@ namespace Cryp2pass.Tests
     public class EntryEditTests
     {
         [Fact]
-        public void NewEntryFromFavouritesIsSavedInItsGroupAndFavouritesAndTheTrialStopsAtThree()
+        public void NewEntryFromFavouritesOrTheAllPageIsSavedInItsGroupAndFavouritesAndTheTrialStopsAtThree()
         {
             string store = PhoneSession.NewSafe();
             string[] screens = PhoneSession.Unlocked(store,
                 "select PanoramaControl 2", "tap btnAddItemFavourites", "type txtTitle Card", "type txtDescription Visa",
                 "type txtUsername jo", "slide sliderPassworLen 12", "date dpCreationDate 2020-05-06", "tap btnSelectTemplate",
                 "select TemplatesListBox 2", "tap btnAddField", "type txtFieldName PIN", "type txtFieldValue 1234", "appbar Set",
+                "appbar Save", "select PanoramaControl 1", "item AllEntries 1 delete", "tap btnAddItemAllEntries", "type txtTitle Bank",
                 "appbar Save", "select PanoramaControl 3", "tap btnAddItemAccounts", "tap btnContinueTrial", "tap btnAddItemAccounts",
                 "tap btnBuyNow", "exit");
 
             Assert.Contains("[5] Web Site | tip to change | [Edit] | [Delete]\n  [6] PIN | 1234 | [Edit] | [Delete]", screens[15]);
             Assert.Contains("FavouritesListBox list (selected -1):\n  [0] Card\n  [1] SampleEntry2", screens[16]);
-            Assert.Contains("LoginsListBox list (selected -1):\n  [0] Card\n  [1] SampleEntry1", screens[17]);
-            Assert.Contains("=== popup BuyNowUserControl over PanoramaListPage ===", screens[18]);
-            Assert.Contains("=== PanoramaListPage ===", screens[19]);
-            Assert.Contains("=== popup BuyNowUserControl", screens[20]);
-            Assert.Contains("=== PanoramaListPage ===", screens[21]);
-            Assert.Contains("task: store details page", screens[21]);
+            Assert.Contains("groupListPicker list (selected 0):\n  [0] accounts\n", screens[19]);
+            Assert.Contains("[0] Password | Tip to edit | [Edit] | [Delete]\n  [1] Url | Tip to edit | [Edit] | [Delete]\nappbar: [Save] [Cancel]", screens[19]);
+            Assert.Contains("AllEntries list:\n  B\n    [0] Bank\n  C\n    [1] Card\n  S\n    [2] SampleEntry2\n", screens[21]);
+            Assert.Contains("LoginsListBox list (selected -1):\n  [0] Bank\n  [1] Card\n  [2] SampleEntry2", screens[22]);
+            Assert.Contains("=== popup BuyNowUserControl over PanoramaListPage ===", screens[23]);
+            Assert.Contains("=== PanoramaListPage ===", screens[24]);
+            Assert.Contains("=== popup BuyNowUserControl", screens[25]);
+            Assert.Contains("=== PanoramaListPage ===", screens[26]);
+            Assert.Contains("task: store details page", screens[26]);
 
-            string[] next = PhoneSession.Unlocked(store, "select AllEntries 0");
+            string[] next = PhoneSession.Unlocked(store, "select AllEntries 1");
+            Assert.Contains("AllEntries list:\n  B\n    [0] Bank\n  C\n    [1] Card\n", next[2]);
             Assert.Contains("tbTitle text: Card\ntbDescription text: Visa\ntbGroupName text: accounts", next[3]);
             Assert.Contains("[0] Username | jo | [Copy]\n  [1] Card number | tip to change | [Copy]", next[3]);
             Assert.Contains("[7] PIN | 1234 | [Copy]", next[3]);
