@@ -673,6 +673,8 @@ namespace Cryp2pass
             // double that follows is used.
             sysWriter.Write("DBVersionDBVersionDBVersionDBVersionDBVersionDBVersionDBVersionDBVersion");
             sysWriter.Write(SysRequiredAppDataFileVersion);
+            // WriteDataToStore copies from the stream's position, so it goes back to the start.
+            sysData.Position = 0;
             WriteDataToStore(sysData, SystemDataFileName);
         }
 
@@ -799,6 +801,9 @@ namespace Cryp2pass
 
                 //workaround persistent memory
                 ViewModel.FavouritesList.Clear();
+                // The all-entries list is refilled by the load too, or it keeps the entries of the
+                // last load, emptied by the ClearAll above.
+                ViewModel.AllEntriesList.ClearAll();
                 ViewModel.FavouritesList.GroupName = "Favourites";
                 ViewModel.ListContainer.AddEntryList(ViewModel.FavouritesList);
 
@@ -857,12 +862,18 @@ namespace Cryp2pass
                         readedDataFileAppName = (string)DataFileAppName;
                         readedDataFileVersion = (string)DataFileVersion;
                       
+                        // The lists read so far and the favourites list added above are dropped,
+                        // so the container holds only the lists below.
+                        ViewModel.ListContainer.ClearAll();
+                        ViewModel.AllEntriesList.ClearAll();
                         ViewModel.FavouritesList.Clear();
                         ViewModel.FavouritesList.GroupName = "favorites";
                         ViewModel.ListContainer.AddEntryList(ViewModel.FavouritesList);
 
                         //Add a dummy account with dummy field to give the user a template sample
                         ViewModel.AccountsList.Clear();
+                        // The list is reused by a second seed in one run, so its template fields go too.
+                        ViewModel.AccountsList.TemplateFields.ClearFields();
                         ViewModel.AccountsList.GroupName = "accounts";
                         EntryField templatefield1 = new EntryField();
                         templatefield1.FieldName = "Password";
@@ -930,10 +941,15 @@ namespace Cryp2pass
 
                     ViewModel.FavouritesList.Clear();
                     ViewModel.FavouritesList.GroupName = "favorites";
-                    ViewModel.ListContainer.AddEntryList(ViewModel.FavouritesList);
+                    // A file whose groups were all deleted has the favourites list in place already
+                    // and its templates read.
+                    if (ViewModel.ListContainer.Count == 0)
+                        ViewModel.ListContainer.AddEntryList(ViewModel.FavouritesList);
 
                     //Add a dummy account with dummy field to give the user a template sample
                     ViewModel.AccountsList.Clear();
+                    // The list is reused by a second seed in one run, so its template fields go too.
+                    ViewModel.AccountsList.TemplateFields.ClearFields();
                     ViewModel.AccountsList.GroupName = "accounts";
                     EntryField templatefield1 = new EntryField();
                     templatefield1.FieldName = "Password";
@@ -945,7 +961,8 @@ namespace Cryp2pass
                     ViewModel.AccountsList.TemplateFields.AddEntryField(templatefield2);
                     ViewModel.ListContainer.AddEntryList(ViewModel.AccountsList);
 
-                    AddDefaultTemplates();
+                    if (ViewModel.ListContainer.Templates.Count == 0)
+                        AddDefaultTemplates();
 
                     ViewModel.EditEntryFields.ClearFields();
                     ViewModel.EditTemplateList.ClearTemplates();

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 
@@ -157,7 +158,15 @@ namespace Cryp2pass
 
         public Uri ImageUri
         {
-            get { return FImageUri; }
+            get
+            {
+                // As for a template, an entry without an image gets the list icon, so assign and
+                // WriteDataToBinary can always read its OriginalString.
+                if (FImageUri == null)
+                    FImageUri = new Uri("ListboxImageInet.png", UriKind.Relative);
+
+                return FImageUri;
+            }
             set
             {
                 if (value != FImageUri)
@@ -279,9 +288,9 @@ namespace Cryp2pass
         {
             bw.Write(Title);
             bw.Write(Description);
-            // Only the short date string is stored, so the time of day is not kept across a save
-            // and load.
-            bw.Write(CreationDate.ToShortDateString());
+            // Only the date is stored, so the time of day is not kept across a save and load. It is
+            // written as yyyy-MM-dd whatever the culture, so a change of region reads it the same.
+            bw.Write(CreationDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
             bw.Write(GenPasswordLen);
             bw.Write(Favourite);
             bw.Write(Locked);
@@ -293,9 +302,13 @@ namespace Cryp2pass
         {
             Title = br.ReadString();
             Description = br.ReadString();
-            // Parsed with the current culture, to match the culture ToShortDateString used when
-            // writing.
-            CreationDate = DateTime.Parse(br.ReadString());
+            // A safe saved before holds the short date of the culture it was saved in, which is
+            // parsed with the current culture.
+            string creationDate = br.ReadString();
+            DateTime parsedDate;
+            if (!DateTime.TryParseExact(creationDate, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsedDate))
+                parsedDate = DateTime.Parse(creationDate);
+            CreationDate = parsedDate;
             GenPasswordLen = br.ReadInt32();
             Favourite = br.ReadBoolean();
             // Loading a favourite also registers this entry in the global favourites list, so

@@ -32,6 +32,13 @@ namespace Cryp2pass
             if (aList != App.ViewModel.FavouritesList)
             {
                 App.EntryCount -= aList.Count;
+                // The group's entries leave the all-entries lists and the favourites with it.
+                foreach (Entry lEntry in aList)
+                {
+                    App.ViewModel.FavouritesList.RemoveEntry(lEntry);
+                    App.ViewModel.RemoveEntryFromAllByKeyList(lEntry);
+                    App.ViewModel.AllEntriesList.RemoveEntry(lEntry);
+                }
             }
 
             Remove(aList);

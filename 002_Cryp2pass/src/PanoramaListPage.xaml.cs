@@ -351,8 +351,6 @@ namespace Cryp2pass
                 {
                     App.ViewModel.FavouritesList.RemoveEntry(entry);
                 }
-                App.ViewModel.RemoveEntryFromAllByKeyList(entry);
-                App.ViewModel.AllEntriesList.RemoveEntry(entry);
             }
             App.ViewModel.ListContainer.RemoveEntryList(App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount]);
             // The panorama page is removed after its entry list, and the selection moves to the
