@@ -42,7 +42,9 @@ namespace Cryp2pass
                 aAes.Key = lKey.GetBytes(32);
                 aAes.IV = ReadByteArray(lEncryptStream);
                 
-                var cs = new CryptoStream(lEncryptStream, aAes.CreateDecryptor(aAes.Key, iv), CryptoStreamMode.Read);
+                // Each text carries its own IV in front of it, so texts made with the fixed IV still
+                // read.
+                var cs = new CryptoStream(lEncryptStream, aAes.CreateDecryptor(aAes.Key, aAes.IV), CryptoStreamMode.Read);
                 var sr = new StreamReader(cs, Encoding.Unicode);
 
                 try
@@ -55,7 +57,8 @@ namespace Cryp2pass
                 }
                 catch (Exception lErr)
                 {
-                    return lErr.ToString();
+                    // A wrong password or damaged text gives null, as DecryptStream does.
+                    return null;
                 }
             }
         }
@@ -74,7 +77,8 @@ namespace Cryp2pass
 
                 aAes.Key = lKey.GetBytes(32);
 
-                byte[] iv = Encoding.UTF8.GetBytes(InitVector);
+                // A new random IV for every text, written in front of it.
+                byte[] iv = aAes.IV;
 
                 MemoryStream lStream = new MemoryStream();
 
@@ -137,7 +141,7 @@ namespace Cryp2pass
                         }
                         catch (Exception lErr)
                         {
-                            return lErr.ToString();
+                            return null;
                         }
                     }
                 }

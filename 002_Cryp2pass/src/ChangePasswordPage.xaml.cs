@@ -79,11 +79,9 @@ namespace Cryp2pass {
         }
         
         private void BuildApplicationBar () {
-            if (App.loginPopup.IsOpen) {
-                return;
-            }
+            // Built even while the login popup is open, hidden until the login shows it.
             ApplicationBar = new ApplicationBar ();
-            ApplicationBar.IsVisible = true;
+            ApplicationBar.IsVisible = !App.loginPopup.IsOpen;
             ApplicationBar.IsMenuEnabled = true;
 
             appBarButtonSave = new ApplicationBarIconButton (new Uri ("/icons/dark/appbar.save.rest.png", UriKind.Relative));

@@ -141,7 +141,8 @@ namespace Cryp2pass
                         MessageBox.Show("DataToPage Entry: " + ex.Message);
                     }
                 }
-                this.ApplicationBar.IsVisible = true;
+                // Stays hidden while the login popup is open; the login shows it.
+                this.ApplicationBar.IsVisible = !App.loginPopup.IsOpen;
             }
         }
 

@@ -29,7 +29,13 @@ namespace Cryp2pass {
         
         private void btnDecrypt_Click (object sender, RoutedEventArgs e) {
             AesCrypt aesCrypt = new AesCrypt ();
-            txtLoginPassword.Text = aesCrypt.DecryptString (txtLoginPassword.Text, pbMasterPassword.Password);
+            string plainText = aesCrypt.DecryptString (txtLoginPassword.Text, pbMasterPassword.Password);
+            // A wrong password gives null: the encrypted text stays and the user is told.
+            if (plainText != null) {
+                txtLoginPassword.Text = plainText;
+            } else {
+                MessageBox.Show ("wrong password");
+            }
         }
     }
 }

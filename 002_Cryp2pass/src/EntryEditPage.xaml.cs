@@ -290,6 +290,9 @@ namespace Cryp2pass
 
             // This is a one-shot subscription; DataListChanged removes itself when it fires.
             App.DataListChanged += DataListChanged;
+            // Back from the field page, saved or cancelled: a field edit now ends, so a page left
+            // later takes no field that another page edits.
+            App.SaveFieldEvent -= SaveField;
 
             // The bar is hidden when returning by reactivation or while the login popup is open;
             // ReactivatedEvent or DataListChanged shows it again later.
@@ -569,6 +572,8 @@ namespace Cryp2pass
         private void selectTemplate_Click(object sender, RoutedEventArgs e)
         {
             templateChange = true;
+            // As for the field page, the group picked stays when the template page returns.
+            dontSelectGroup = true;
             NavigationService.Navigate(new Uri("/TemplatesPage.xaml?viewType=" + App.TEMPLATE_SELECT, UriKind.Relative));
         }
 

@@ -16,6 +16,8 @@ namespace Cryp2pass {
         
         public FieldEditPage () {
             InitializeComponent ();
+            // A bar from the start, for OnNavigatedTo to hide while the login popup is open.
+            BuildApplicationBar ();
             
             Loaded += new RoutedEventHandler (AllLoaded);
         }
@@ -109,11 +111,9 @@ namespace Cryp2pass {
         }
         
         private void BuildApplicationBar () {
-            if (App.loginPopup.IsOpen) {
-                return;
-            }
+            // Built even while the login popup is open, hidden until the login shows it.
             ApplicationBar = new ApplicationBar ();
-            ApplicationBar.IsVisible = true;
+            ApplicationBar.IsVisible = !App.loginPopup.IsOpen;
             ApplicationBar.IsMenuEnabled = true;
             
             ApplicationBarIconButton appBarButtonCheck = new ApplicationBarIconButton (new Uri ("/icons/dark/appbar.check.rest.png", UriKind.Relative));

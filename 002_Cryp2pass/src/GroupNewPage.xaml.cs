@@ -15,8 +15,7 @@ namespace Cryp2pass
 		//set by event handler to openfield button click
 		EntryField changedTemplateEntryField = null;
 		/// <summary>
-		/// Kept so TextChanged can enable it; stays null if the login popup was open when the page
-		/// was built.
+		/// Kept so TextChanged can enable it.
 		/// </summary>
 		ApplicationBarIconButton appBarButtonSave = null;
 		/// <summary>
@@ -104,6 +103,9 @@ namespace Cryp2pass
 			App.DataListChanged += DataListChanged;
 			// Both subscriptions are removed again only by their handlers or OnNavigatedFrom.
 			App.ReactivatedEvent += ReactivatedEvent;
+			// Back from the field page, saved or cancelled: a field edit now ends, so a page left
+			// later takes no field that another page edits.
+			App.SaveFieldEvent -= SaveField;
 
 			// only hide appbar if navigation is not initiated by code
 			if (!e.IsNavigationInitiator || App.loginPopup.IsOpen)
@@ -228,6 +230,7 @@ namespace Cryp2pass
 				entryField.FieldName = e.FieldName;
 				entryField.FieldValue = e.FieldValue;
 				entryField.IsPasswordGenField = e.IsPasswordGenField;
+				entryField.HideValue = e.HideFieldValue;
 				App.ViewModel.EditEntryFields.AddEntryField(entryField);
 
 				// Rebuilt so itemList reflects the added field.
@@ -240,6 +243,7 @@ namespace Cryp2pass
 				changedTemplateEntryField.FieldName = e.FieldName;
 				changedTemplateEntryField.FieldValue = e.FieldValue;
 				changedTemplateEntryField.IsPasswordGenField = e.IsPasswordGenField;
+				changedTemplateEntryField.HideValue = e.HideFieldValue;
 			}
 		}
 
@@ -266,13 +270,10 @@ namespace Cryp2pass
 
 		private void BuildApplicationBar()
 		{
-			// ignore if hidden
-			if (App.loginPopup.IsOpen)
-				return;
-			
 			//Create the ApplicationBar for this page only as it does not exist in the xaml markup 
 			this.ApplicationBar = new ApplicationBar();
-			this.ApplicationBar.IsVisible = true;
+			// Built even while the login popup is open, hidden until the login shows it.
+			this.ApplicationBar.IsVisible = !App.loginPopup.IsOpen;
 			this.ApplicationBar.IsMenuEnabled = true;
 
 			appBarButtonSave = new ApplicationBarIconButton(new Uri("/icons/dark/appbar.save.rest.png", UriKind.Relative));

@@ -117,6 +117,10 @@ namespace Cryp2pass
         {
             base.OnNavigatedTo(e);
 
+            // Back from the field page, saved or cancelled: a field edit now ends, so a page left
+            // later takes no field that another page edits.
+            App.SaveFieldEvent -= SaveField;
+
             string editKindParameter;
 
             if (NavigationContext.QueryString.TryGetValue("editKind", out editKindParameter))
@@ -232,6 +236,7 @@ namespace Cryp2pass
                 eField.FieldName = e.FieldName;
                 eField.FieldValue = e.FieldValue;
                 eField.IsPasswordGenField = e.IsPasswordGenField;
+                eField.HideValue = e.HideFieldValue;
                 App.ViewModel.EditEntryFields.AddEntryField(eField);
                 // The item list is rebuilt after the add so the list box shows the new field.
                 App.ViewModel.EditEntryFields.BuildItemList();
@@ -241,6 +246,7 @@ namespace Cryp2pass
                 changedTemplateEntryField.FieldName = e.FieldName;
                 changedTemplateEntryField.FieldValue = e.FieldValue;
                 changedTemplateEntryField.IsPasswordGenField = e.IsPasswordGenField;
+                changedTemplateEntryField.HideValue = e.HideFieldValue;
             }
 
             // The name is restored from the cached text because the page can be rebuilt while

@@ -76,17 +76,38 @@ namespace Cryp2pass.Tests
         [Fact]
         public void PagesOpenedByAddress()
         {
-            string[] screens = PhoneSession.Unlocked(PhoneSession.NewSafe(), "navigate /MainPage.xaml", "back",
-                "navigate /DetailsPage.xaml?selectedItem=1", "type pbMasterPassword master", "tap btnEncrypt", "tap btnDecrypt", "back",
-                "navigate /GroupSelectPage.xaml");
+            string store = PhoneSession.NewSafe();
+            string[] screens = PhoneSession.Unlocked(store, "navigate /MainPage.xaml", "back",
+                "navigate /DetailsPage.xaml?selectedItem=1", "type pbMasterPassword master", "tap btnEncrypt", "tap btnEncrypt", "tap btnDecrypt",
+                "type txtLoginPassword " + OldText, "type pbMasterPassword wrong", "tap btnDecrypt", "type pbMasterPassword master", "tap btnDecrypt",
+                "back", "navigate /GroupSelectPage.xaml");
 
             Assert.Contains("=== MainPage ===", screens[3]);
             Assert.Contains("AllEntries list:\n  S\n    [0] SampleEntry1\n    [1] SampleEntry2", screens[3]);
             Assert.Contains("txtUsername text: SampleUser", screens[5]);
             Assert.Matches("txtLoginPassword textbox: \"[A-Za-z0-9+/=]{20,}\"", screens[7]);
-            Assert.Contains("txtLoginPassword textbox: \"\"", screens[8]);
-            Assert.DoesNotContain("message:", screens[8]);
-            Assert.Contains("=== PanoramaListPage ===", screens[10]);
+            Assert.NotEqual(Text(screens[7]), Text(screens[8]));
+            Assert.Contains("txtLoginPassword textbox: \"\"", screens[9]);
+            Assert.DoesNotContain("message:", screens[9]);
+            Assert.Contains("txtLoginPassword textbox: \"" + OldText + "\"\n", screens[12]);
+            Assert.Contains("message: wrong password", screens[12]);
+            Assert.Contains("txtLoginPassword textbox: \"abc\"", screens[14]);
+            Assert.Contains("=== PanoramaListPage ===", screens[16]);
+
+            // Opened while the login popup is still up, the pages get their app bars after the login.
+            string[] early = PhoneSession.Run(store, "navigate /GroupNewPage.xaml", "navigate /FieldEditPage.xaml",
+                "navigate /ChangePasswordPage.xaml", "type passwordBox1 secret", "tap btnLogin");
+            Assert.DoesNotContain("message:", string.Concat(early));
+            Assert.Contains("=== ChangePasswordPage ===", early[5]);
+            Assert.Contains("appbar: [Save (disabled)] [Cancel]", early[5]);
+        }
+
+        // "abc" encrypted with the password "master" and the IV that all texts once shared.
+        private const string OldText = "EAAAAEAxQjJjM0Q0ZTVGNmc3SDhyZL9pJsqZE1Zslrgns/jg";
+
+        private static string Text(string screen)
+        {
+            return System.Text.RegularExpressions.Regex.Match(screen, "txtLoginPassword textbox: (.*)").Groups[1].Value;
         }
     }
 }

@@ -33,6 +33,12 @@ namespace Cryp2pass.Tests
             Assert.Contains("tbTitle text: Card\ntbDescription text: Visa\ntbGroupName text: accounts", next[3]);
             Assert.Contains("[0] Username | jo | [Copy]\n  [1] Card number | tip to change | [Copy]", next[3]);
             Assert.Contains("[7] PIN | 1234 | [Copy]", next[3]);
+
+            // A template picked after another group keeps that group and the template's fields.
+            string[] other = PhoneSession.Unlocked(PhoneSession.NewSafe(), "select PanoramaControl 3", "tap btnEditGroupsAccounts",
+                "tap btnAddItemAccounts", "select groupListPicker 1", "tap btnSelectTemplate", "select TemplatesListBox 1");
+            Assert.Contains("groupListPicker list (selected 1):", other[8]);
+            Assert.Contains("EntryFieldsListBox list (selected -1):\n  [0] Account number | tip to change", other[8]);
         }
 
         [Fact]
