@@ -123,6 +123,10 @@ namespace Cryp2pass
             try
             {
                 BackupService myBackupSrvc = sender as BackupService;
+                // A file that failed to come back is the error of the service's result.
+                AsyncCompletedEventArgs result = e as AsyncCompletedEventArgs;
+                if (result != null && result.Error != null)
+                    throw result.Error;
                 if (myBackupSrvc.GetBackupSet() != null)
                 {
                     App.backupRestored = true;
@@ -144,6 +148,10 @@ namespace Cryp2pass
         {
             try
             {
+                    // A failed set or upload is the error of the service's result.
+                    AsyncCompletedEventArgs result = e as AsyncCompletedEventArgs;
+                    if (result != null && result.Error != null)
+                        throw new Exception("Backup and Restore Error: Please verify if the Desktop Server is running and if the ip adress is correct." + result.Error.Message);
                     OnBackupCompleted(EventArgs.Empty);
             }
             catch (Exception ex)

@@ -29,6 +29,11 @@ namespace WP7BackupServicePhone
         /// </summary>
         private readonly AutoResetEvent _autoResetEvent = new AutoResetEvent(false);
         private IsolatedStorageFileStream _isoStorTemp;
+        /// <summary>
+        /// The first failed call of the running operation; its completed event carries it as the
+        /// Error of an AsyncCompletedEventArgs.
+        /// </summary>
+        private Exception _error;
 
         public BackupService(BackupServiceConfiguration configuration)
         {
@@ -95,6 +100,7 @@ namespace WP7BackupServicePhone
         {
             // The whole sequence runs on a pool thread because WaitOne blocks, which keeps the
             // caller's thread free.
+            _error = null;
             ThreadPool.QueueUserWorkItem(o =>
             {
                 // Removing before adding keeps exactly one subscription when this method is called
@@ -103,13 +109,14 @@ namespace WP7BackupServicePhone
                 _wcfClient.EchoCompleted += WcfClientEchoCompleted;
                 _wcfClient.EchoAsync("Test");
                 _autoResetEvent.WaitOne();
-                OnOperationCompleted(EventArgs.Empty);
+                OnOperationCompleted(new AsyncCompletedEventArgs(_error, false, null));
             });
         }
 
         private void WcfClientEchoCompleted(object sender, EchoCompletedEventArgs e)
         {
-            Debug.WriteLine(e.Result);
+            // Result throws when the call failed, so it is read only on success.
+            if (e.Error == null) Debug.WriteLine(e.Result); else _error = e.Error;
             _autoResetEvent.Set();
         }
 
@@ -117,6 +124,7 @@ namespace WP7BackupServicePhone
         {
             // Cleared first so a failed fetch leaves null, and the restore steps then do nothing.
             _backupset = null;
+            _error = null;
             ThreadPool.QueueUserWorkItem(o =>
             {
                 _wcfClient.GetBackupSetInfoCompleted -= WcfClientGetBackupSetInfoCompleted;
@@ -128,7 +136,7 @@ namespace WP7BackupServicePhone
                 // before RestoreFiles.
                 RestoreDirectoryStructure();
                 RestoreFiles();
-                OnRestoreCompleted(EventArgs.Empty);
+                OnRestoreCompleted(new AsyncCompletedEventArgs(_error, false, null));
             });
         }
 
@@ -192,8 +200,12 @@ namespace WP7BackupServicePhone
                     }
                 }
             }
+            else if (_error == null)
+            {
+                _error = e.Error;
+            }
             // Reached on success and on error alike, so RestoreFiles always moves on to the next
-            // file.
+            // file; a failed file is reported by RestoreCompleted.
             _autoResetEvent.Set();
         }
 
@@ -229,28 +241,33 @@ namespace WP7BackupServicePhone
 
         public void PerformBackup()
         {
+            _error = null;
             ThreadPool.QueueUserWorkItem(o =>
             {
                 _wcfClient.InitBackupSetCompleted -= InitBackupSetCompleted;
                 _wcfClient.InitBackupSetCompleted += InitBackupSetCompleted;
                 _wcfClient.InitBackupSetAsync(_configuration.Application, _configuration.BackupSet);
-                // Uploading begins only after the set is initialised. An error here is not checked
-                // and uploads still follow.
+                // Uploading begins only after the set is initialised, and not at all when that
+                // failed.
                 _autoResetEvent.WaitOne();
 
-                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                if (_error == null)
                 {
-                    // An empty root makes the pattern "*", which lists the top level of the
-                    // store.
-                    var rootPath = string.Empty;
-                    UploadFiles(store, rootPath, true);
+                    using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    {
+                        // An empty root makes the pattern "*", which lists the top level of the
+                        // store.
+                        var rootPath = string.Empty;
+                        UploadFiles(store, rootPath, true);
+                    }
                 }
-                OnBackupCompleted(EventArgs.Empty);
+                OnBackupCompleted(new AsyncCompletedEventArgs(_error, false, null));
             });
         }
 
         private void InitBackupSetCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            _error = e.Error;
             _autoResetEvent.Set();
         }
 
@@ -261,7 +278,7 @@ namespace WP7BackupServicePhone
             string[] fileNames = store.GetFileNames(Path.Combine(rootPath, "*"));
             foreach (string filename in fileNames)
             {
-                UploadBytes(Path.Combine(rootPath, filename));
+                UploadBytes(store, Path.Combine(rootPath, filename));
             }
             if (!resursive) return;
 
@@ -273,12 +290,12 @@ namespace WP7BackupServicePhone
             }
         }
 
-        private void UploadBytes(string filename)
+        private void UploadBytes(IsolatedStorageFile store, string filename)
         {
             // Kept in a field so the completion handler can close it. Only one stream is open at a
             // time because each upload waits for its completion.
             _isoStorTemp = new IsolatedStorageFileStream(
-            filename, FileMode.Open, IsolatedStorageFile.GetUserStoreForApplication());
+            filename, FileMode.Open, store);
             var request = new FileUploadInfo();
             request.Application = _configuration.Application;
             request.Set = _configuration.BackupSet;
@@ -291,8 +308,10 @@ namespace WP7BackupServicePhone
 
         private void UploadBytesCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            // The stream is closed whatever the outcome, before the worker is released.
+            // The stream is closed whatever the outcome, before the worker is released; the first
+            // failed upload is reported by BackupCompleted.
             _isoStorTemp.Close();
+            if (_error == null) _error = e.Error;
             _autoResetEvent.Set();
         }
 

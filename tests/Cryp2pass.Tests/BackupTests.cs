@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using WP7BackupServicePhone;
 using Xunit;
@@ -43,6 +44,7 @@ namespace Cryp2pass.Tests
                 OpenBackupPage[0], OpenBackupPage[1], "type txtIp 127.0.0.1:" + BackupServerProcess.FreePort(), "tap btnBackup", "wait 3");
 
             Assert.Contains("message: Backup and Restore Error: Please verify if the Desktop Server is running", screens[8]);
+            Assert.DoesNotContain("Object reference", screens[8]);
             Assert.Contains("btnBackup [Backup]\n", screens[8]);
             Assert.Contains("btnRefresh [Refresh]\n", screens[8]);
         }
@@ -51,23 +53,29 @@ namespace Cryp2pass.Tests
         public void EchoTestAnswersThroughOperationCompleted()
         {
             using (BackupServerProcess server = new BackupServerProcess())
+                Assert.Null(Echo(server.Port).Error);
+
+            Assert.NotNull(Echo(BackupServerProcess.FreePort()).Error);
+        }
+
+        private static AsyncCompletedEventArgs Echo(int port)
+        {
+            BackupService service = new BackupService(new BackupServiceConfiguration
             {
-                BackupService service = new BackupService(new BackupServiceConfiguration
-                {
-                    Application = "Cryp2pass",
-                    BackupSet = "",
-                    WcfService = "http://127.0.0.1:" + server.Port + "/C2pBackupService"
-                });
-                bool completed = false;
-                service.OperationCompleted += (sender, e) => completed = true;
+                Application = "Cryp2pass",
+                BackupSet = "",
+                WcfService = "http://127.0.0.1:" + port + "/C2pBackupService"
+            });
+            AsyncCompletedEventArgs completed = null;
+            service.OperationCompleted += (sender, e) => completed = (AsyncCompletedEventArgs)e;
 
-                service.EchoTest();
-                DateTime until = DateTime.Now.AddSeconds(10);
-                while (!completed && DateTime.Now < until)
-                    Deployment.Current.Dispatcher.Pump();
+            service.EchoTest();
+            DateTime until = DateTime.Now.AddSeconds(10);
+            while (completed == null && DateTime.Now < until)
+                Deployment.Current.Dispatcher.Pump();
 
-                Assert.True(completed);
-            }
+            Assert.NotNull(completed);
+            return completed;
         }
     }
 }
