@@ -606,6 +606,11 @@ namespace Cryp2pass
                                 App.C2pFileVersionRead = reader.ReadDouble();
                                 headerLen += 8;
                             }
+                            else
+                            {
+                                // No header: the payload starts at the first byte ReadString took.
+                                myFileStream.Position = 0;
+                            }
 
                             // ReadString consumes a length-prefixed string, so the header also
                             // holds a prefix byte before "C2p". ReadBytes stops at the end of the

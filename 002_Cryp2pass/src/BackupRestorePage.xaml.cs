@@ -79,6 +79,8 @@ namespace Cryp2pass
         protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
+            // A left page takes no later data change; OnNavigatedTo subscribes again.
+            App.DataListChanged -= new System.ComponentModel.PropertyChangedEventHandler(DataListChanged);
 
             State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
             State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;
@@ -162,12 +164,15 @@ namespace Cryp2pass
         }
 
         /// <summary>
-        /// Only the exception handler is detached here; the operation's own completed handler stays
-        /// attached, so a retry adds a second copy of it.
+        /// Detaches the exception handler and the failed operation's completed handler, so a retry
+        /// starts with one subscription again.
         /// </summary>
         private void WithExceptionCompleted(object sender, EventArgs e)
         {
             _backupViewModel.WithExceptionCompleted -= WithExceptionCompleted;
+            _backupViewModel.GetBackupSetCompleted -= GetBackupSetCompleted;
+            _backupViewModel.RestoreCompleted -= RestoreCompleted;
+            _backupViewModel.BackupCompleted -= BackupCompleted;
 
             performanceProgressBar1.IsIndeterminate = false;
             SetButtonStateSyncNotInAction();

@@ -53,6 +53,8 @@ namespace Cryp2pass {
             
             // unsubscribe, we are not deactive when the Popup is open 
             App.ReactivatedEvent -= ReactivatedEvent;
+            // A left page takes no later data change; OnNavigatedTo subscribes again.
+            App.DataListChanged -= DataListChanged;
             
             State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
             State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;

@@ -178,6 +178,8 @@ namespace Cryp2pass
             base.OnNavigatedFrom(e);
 
             App.ReactivatedEvent -= ReactivatedEvent;
+            // A left page takes no later data change; OnNavigatedTo subscribes again.
+            App.DataListChanged -= DataListChanged;
 
             // The panorama index is stored as a byte converted to text, so it must lie in 0..255
             // and be parsed back from a string on restore.

@@ -129,9 +129,9 @@ namespace Cryp2pass
             }
             set
             {
-                // The change check is against FUsername, while the value written goes into the
-                // field list.
-                if (value != FUsername)
+                // The change check is against the field list, which the value is written into;
+                // assign and ClearAll change that list without FUsername.
+                if (value != Username)
                 {
                     FUsername = value;
                     if (EntryFields.itemList.Count > App.ENTRYIDX_USERNAME)

@@ -327,6 +327,8 @@ namespace Cryp2pass
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
+            // A left page takes no later data change; OnNavigatedTo subscribes again.
+            App.DataListChanged -= DataListChanged;
 
             // Copies the controls into the working entry before leaving, because DataToPage fills
             // the controls from it on return.

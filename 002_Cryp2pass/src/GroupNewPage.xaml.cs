@@ -137,6 +137,7 @@ namespace Cryp2pass
 		{
 			base.OnNavigatedFrom(e);
 			App.ReactivatedEvent -= ReactivatedEvent;
+			App.DataListChanged -= DataListChanged;
 			State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
 			State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;
 		}

@@ -97,6 +97,8 @@ namespace Cryp2pass
             base.OnNavigatedFrom(e);
 
             App.ReactivatedEvent -= new PropertyChangedEventHandler(ReactivatedEvent);
+            // A left page takes no later data change; OnNavigatedTo subscribes again.
+            App.DataListChanged -= new PropertyChangedEventHandler(DataListChanged);
 
             State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
             State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;

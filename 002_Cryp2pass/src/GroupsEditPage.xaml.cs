@@ -58,6 +58,9 @@ namespace Cryp2pass
             base.OnNavigatedTo(e);
             App.DataListChanged += new PropertyChangedEventHandler(DataListChanged);
             App.ReactivatedEvent += new PropertyChangedEventHandler(ReactivatedEvent);
+            // Back from the group page, saved or cancelled: its save has come, so a later save
+            // from another page does not reach this one.
+            App.SaveGroupEvent -= SaveGroup;
 
             // Close Navigation Bar, when loginPopup is shown
             if (!e.IsNavigationInitiator || App.loginPopup.IsOpen)
@@ -72,6 +75,8 @@ namespace Cryp2pass
         {
             base.OnNavigatedFrom(e);
             App.ReactivatedEvent -= ReactivatedEvent;
+            // A left page takes no later data change; OnNavigatedTo subscribes again.
+            App.DataListChanged -= DataListChanged;
             this.State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
             this.State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;
         }

@@ -27,7 +27,7 @@ namespace Cryp2pass
             if (isolatedStore.Contains(Key))
             {
                 // If the value has changed
-                if (isolatedStore[Key] != value)
+                if (!Equals(isolatedStore[Key], value))
                 {
                     // Store the new value
                     isolatedStore[Key] = value;

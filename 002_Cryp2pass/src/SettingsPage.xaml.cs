@@ -55,6 +55,8 @@ namespace Cryp2pass
         protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
+            // A left page takes no later data change; OnNavigatedTo subscribes again.
+            App.DataListChanged -= DataListChanged;
 
             this.State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
             this.State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;

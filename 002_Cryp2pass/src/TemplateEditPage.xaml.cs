@@ -148,6 +148,10 @@ namespace Cryp2pass
         {
             base.OnNavigatedFrom(e);
 
+            // The constructor's subscription waits for the first load only; a left page takes no
+            // later data change.
+            App.DataListChanged -= new PropertyChangedEventHandler(DataListChanged);
+
             editKindId = App.TEMPLATE_NONE;
 
             // Saves the selection indexes in page state so they can be restored after the app is

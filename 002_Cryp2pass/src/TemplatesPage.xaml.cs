@@ -98,6 +98,9 @@ namespace Cryp2pass
 		protected override void OnNavigatedFrom(NavigationEventArgs e)
 		{
 			base.OnNavigatedFrom(e);
+			// The constructor's subscription waits for the first load only; a left page takes no
+			// later data change.
+			App.DataListChanged -= DataListChanged;
 			State[App.SelectedEntryIndexKey] = App.SelectedEntryIndex;
 			State[App.CurrentSelectedListKey] = App.SelectedPanoramaIndex;
 		}
@@ -240,6 +243,8 @@ namespace Cryp2pass
 				MessageBox.Show("ERROR: Template not found.");
 			}
 			App.SelectedEntryIndex = -1;
+			// The deleted template's index is no choice for the page that opened this one.
+			App.SelectedTemplateIndex = -1;
 		}
 
 		private void close_Click(object sender, System.EventArgs e)
