@@ -12,6 +12,19 @@ namespace Cryp2pass.Tests
 {
     public class SafeFileTests
     {
+        /// <summary>
+        /// A store without a safe; returns the hash of the password "secret".
+        /// </summary>
+        private static string EmptyStore()
+        {
+            if (PhoneApplicationService.Current == null)
+                new PhoneApplicationService();
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+                foreach (string name in store.GetFileNames("Cryp2pass.*"))
+                    store.DeleteFile(name);
+            return new ShaCrypt().GetHashString("secret");
+        }
+
         private static void LoadFresh(string passwordHash)
         {
             App.DataIsLoaded = false;
@@ -22,12 +35,7 @@ namespace Cryp2pass.Tests
         [Fact]
         public void SavedSafeLoadsBackUnderItsHashAndRefusesAnother()
         {
-            if (PhoneApplicationService.Current == null)
-                new PhoneApplicationService();
-            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
-                foreach (string name in store.GetFileNames("Cryp2pass.*"))
-                    store.DeleteFile(name);
-            string hash = new ShaCrypt().GetHashString("secret");
+            string hash = EmptyStore();
 
             LoadFresh(hash);
             App.saveDataToFile(hash);
@@ -52,15 +60,10 @@ namespace Cryp2pass.Tests
         [Fact]
         public void DatesReadInAnotherRegionAndAnUnreadableDateLeavesOneFavouritesList()
         {
-            if (PhoneApplicationService.Current == null)
-                new PhoneApplicationService();
-            string hash = new ShaCrypt().GetHashString("secret");
+            string hash = EmptyStore();
             CultureInfo culture = CultureInfo.CurrentCulture;
             try
             {
-                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
-                    foreach (string name in store.GetFileNames("Cryp2pass.*"))
-                        store.DeleteFile(name);
                 CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 LoadFresh(hash);
                 App.saveDataToFile(hash);
