@@ -9,8 +9,6 @@ namespace Cryp2pass
     public class AesCrypt
     {
 
-        const String InitVector = "@1B2c3D4e5F6g7H8";
-
         public string PasswordSalt
         {
             get
@@ -30,8 +28,6 @@ namespace Cryp2pass
         {
             using (Aes aAes = new AesManaged())
             {
-                byte[] iv = Encoding.UTF8.GetBytes(InitVector);
-
                 byte[] lEncrypted = Convert.FromBase64String(aCipherText);
                 MemoryStream lEncryptStream = new MemoryStream(lEncrypted);
 

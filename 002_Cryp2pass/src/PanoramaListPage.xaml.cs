@@ -344,14 +344,7 @@ namespace Cryp2pass
             MessageBoxResult val = MessageBox.Show("Do you really want to delete " + App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount].GroupName + "? All entries will also be deleted!", "Delete Group", MessageBoxButton.OKCancel);
             if (val == MessageBoxResult.Cancel)
                 return;
-            for (int i = 0; i < App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount].SortedItems.Count; i++)
-            {
-                Entry entry = App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount].SortedItems[i];
-                if (entry.Favourite == true)
-                {
-                    App.ViewModel.FavouritesList.RemoveEntry(entry);
-                }
-            }
+            // RemoveEntryList also takes the group's entries out of the favourites and the all lists.
             App.ViewModel.ListContainer.RemoveEntryList(App.ViewModel.ListContainer.itemList[App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount]);
             // The panorama page is removed after its entry list, and the selection moves to the
             // previous page.
