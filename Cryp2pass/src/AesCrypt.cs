@@ -308,7 +308,7 @@ namespace Cryp2pass
             {
                 for (int i = 0; i < b.Length; i++)
                 {
-                    b[i] = (byte)0;
+                    b[i] = 0;
                 }
 
                 b = null;

@@ -616,11 +616,10 @@ namespace Cryp2pass
                             // holds a prefix byte before "C2p". ReadBytes stops at the end of the
                             // stream, so a requested count larger than what remains just yields
                             // the remaining bytes.
-                            Byte[] dataRead2 = new Byte[((int)myFileStream.Length) - headerLen];
-                            dataRead2 = reader.ReadBytes(((int)myFileStream.Length) - headerLen);
+                            Byte[] payload = reader.ReadBytes(((int)myFileStream.Length) - headerLen);
 
                             myFileStream.Close();
-                            dataRead = new MemoryStream(dataRead2);
+                            dataRead = new MemoryStream(payload);
                         }
                         catch
                         {
@@ -694,7 +693,7 @@ namespace Cryp2pass
             {
                 BinaryReader reader = new BinaryReader(dataRead);
                 string versionRead = reader.ReadString();
-                SysDataFileVersion = (double)reader.ReadDouble();
+                SysDataFileVersion = reader.ReadDouble();
             }
             else
                 SysDataFileVersion = 0.0;
@@ -729,7 +728,7 @@ namespace Cryp2pass
                 AesCrypt crypt = new AesCrypt();
                 // The key passed in is the hash produced in LoginPopupPasswordChanged, not the
                 // typed password. Load must be called with the same value.
-                MemoryStream input = (MemoryStream)crypt.EncryptStream(sourceData, aPassword);
+                MemoryStream input = crypt.EncryptStream(sourceData, aPassword);
                 App.WriteDbDataToStore(input, DataFileName);
 
                 NeedSaveOnExit = false;
@@ -759,7 +758,7 @@ namespace Cryp2pass
                     try
                     {
                         AesCrypt crypt = new AesCrypt();
-                        MemoryStream optData = (MemoryStream)crypt.DecryptStream(data, aPassword);
+                        MemoryStream optData = crypt.DecryptStream(data, aPassword);
 
                         if (optData != null)
                         {
@@ -820,7 +819,7 @@ namespace Cryp2pass
                     {
                         NeedSaveOnExit = false;
                         AesCrypt crypt = new AesCrypt();
-                        MemoryStream optData = (MemoryStream)crypt.DecryptStream(data, aPassword);
+                        MemoryStream optData = crypt.DecryptStream(data, aPassword);
 
                         if (optData != null)
                         {
@@ -864,8 +863,8 @@ namespace Cryp2pass
                     {
                         ioError = true;
                         MessageBox.Show("DataFile format is not valid!");
-                        readedDataFileAppName = (string)DataFileAppName;
-                        readedDataFileVersion = (string)DataFileVersion;
+                        readedDataFileAppName = DataFileAppName;
+                        readedDataFileVersion = DataFileVersion;
                       
                         // The lists read so far and the favourites list added above are dropped,
                         // so the container holds only the lists below.
@@ -941,8 +940,8 @@ namespace Cryp2pass
                     NeedSaveOnExit = true;
 
                     //set temporary dataFile info
-                    readedDataFileAppName = (string)DataFileAppName;
-                    readedDataFileVersion = (string)DataFileVersion;
+                    readedDataFileAppName = DataFileAppName;
+                    readedDataFileVersion = DataFileVersion;
 
                     ViewModel.FavouritesList.Clear();
                     ViewModel.FavouritesList.GroupName = "favorites";
@@ -1013,8 +1012,6 @@ namespace Cryp2pass
                     DataIsLoaded = true;
                 }
 
-
-                var state = PhoneApplicationService.Current.StartupMode;
 
                 //Only fill list box of data is loaded
                 if (DataIsLoaded)
@@ -1167,11 +1164,11 @@ namespace Cryp2pass
         public static void LoginPopupPasswordChanged(Object sender, PropertyChangedEventArgs e)
         {
             // The login page passes the entered password as the PropertyName of the event.
-            Password =  (string)e.PropertyName;
+            Password =  e.PropertyName;
             ShaCrypt sha = new ShaCrypt();
             // The file key is the hash returned by ShaCrypt, and the same hash is used for saving
             // and for backup restore.
-            DatabasePasswordHash = (string)(sha.GetHashString(Password));
+            DatabasePasswordHash = sha.GetHashString(Password);
 
             try
             {

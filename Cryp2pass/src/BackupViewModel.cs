@@ -167,11 +167,8 @@ namespace Cryp2pass
             try
             {
                 BackupService myBackupSrvc = sender as BackupService;
-                string b = "";
-
                 foreach (string item in myBackupSrvc.GetBackupSet().Folders)
                 {
-                    b += ", " + item;
                     // get last 19 Characters of String and and shorten ending by changing "_" to ":"
                     string myBackupName = item.Substring(item.Length - 19);
                     myBackupName = myBackupName.Replace("_", ":");

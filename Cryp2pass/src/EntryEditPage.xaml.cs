@@ -72,7 +72,7 @@ namespace Cryp2pass
                 // Binds the group picker only once, or again when its items are empty, so later
                 // calls to DataToPage keep the user's group selection.
                 if (this.groupListPicker.ItemsSource == null || 
-                    (this.groupListPicker.ItemsSource != null && ((PresentationFrameworkCollection<Object>)this.groupListPicker.Items).Count == 0)) 
+                    (this.groupListPicker.ItemsSource != null && this.groupListPicker.Items.Count == 0)) 
                 {
                     // Clearing ItemsSource first makes the picker rebuild its items even when the
                     // same collection is assigned again.
@@ -127,7 +127,7 @@ namespace Cryp2pass
                                     // example itemList 3 maps to picker item 2. If no list
                                     // matched, panoramaSearchIdx stays 0 and the check leads to
                                     // index -1, so no group is selected.
-                                    if (panoramaSearchIdx > -1 && groupListPicker.ItemsSource != null && groupListPicker.Items != null && ((PresentationFrameworkCollection<Object>)this.groupListPicker.Items).Count > (panoramaSearchIdx - 1))
+                                    if (panoramaSearchIdx > -1 && groupListPicker.ItemsSource != null && groupListPicker.Items != null && this.groupListPicker.Items.Count > (panoramaSearchIdx - 1))
                                     {
                                         groupListPicker.SelectedIndex = panoramaSearchIdx - 1;
                                     }
@@ -137,7 +137,7 @@ namespace Cryp2pass
                                     }
 
                                 }
-                                else if (groupListPicker.ItemsSource != null && groupListPicker.Items != null && ((PresentationFrameworkCollection<Object>)this.groupListPicker.Items).Count > (App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount - 1))
+                                else if (groupListPicker.ItemsSource != null && groupListPicker.Items != null && this.groupListPicker.Items.Count > (App.SelectedPanoramaIndex - App.NoEntryPanoramaItemCount - 1))
                                 {
                                     // dontSelectGroup is set just before going to the field edit
                                     // page; on return it stops the group picker from being reset,
@@ -419,7 +419,7 @@ namespace Cryp2pass
                 {
                     int idx = App.ViewModel.ListContainer.itemList[panoramaIdx].itemList.IndexOf(entryNew);
                     Entry entryFavouriteNew = App.ViewModel.ListContainer.itemList[panoramaIdx].itemList[idx];
-                    App.ViewModel.ListContainer.itemList[0].AddEntry(entryFavouriteNew);
+                    App.ViewModel.ListContainer.itemList[App.LISTCONTAINERIDX_FAVOURITES].AddEntry(entryFavouriteNew);
                 }
 
                 App.ViewModel.AddEntryToAllByKeyList(entryNew);
@@ -450,7 +450,7 @@ namespace Cryp2pass
                 App.ViewModel.ListContainer.itemList[panoramaIdx].BuildItemList();
                 // After the rebuild the sort order may change, so the selection is taken from the
                 // entry's new place in SortedItems.
-                App.SelectedEntryIndex = App.SelectedEntryIndex = App.ViewModel.ListContainer.itemList[panoramaIdx].SortedItems.IndexOf(editEntry);
+                App.SelectedEntryIndex = App.ViewModel.ListContainer.itemList[panoramaIdx].SortedItems.IndexOf(editEntry);
 
                 if (titleChanged)
                 {

@@ -103,8 +103,8 @@ namespace Cryp2pass
                             // list; only lists from 1 upward are searched as groups.
                             for (int i = 1; i < App.ViewModel.ListContainer.itemList.Count; i++)
                             {
-                                EntryList aEntrixList = App.ViewModel.ListContainer.itemList[i];
-                                entryIndex = aEntrixList.IndexOfEntry(selectedEntry);
+                                EntryList aEntryList = App.ViewModel.ListContainer.itemList[i];
+                                entryIndex = aEntryList.IndexOfEntry(selectedEntry);
                                 if (entryIndex != -1)
                                 {
                                     App.SelectedPanoramaIndex = i + App.NoEntryPanoramaItemCount;
@@ -194,7 +194,7 @@ namespace Cryp2pass
         /// </summary>
         private void button1_Click(object sender, RoutedEventArgs e)
         {
-            Boolean useAexCrypt = false;
+            Boolean useAesCrypt = false;
             int listIndex = -1;
 
             if (App.SelectedPanoramaIndex == App.FavouritePanoramaIndex)
@@ -219,7 +219,7 @@ namespace Cryp2pass
                 }
             }
 
-            if (useAexCrypt)
+            if (useAesCrypt)
             {
                 var cryp = new AesCrypt();
                 strGenPassword = cryp.EncryptString(entry.Title + entry.Description + strTemp + entry.CreationDate, pbxMasterPassword.Password);

@@ -250,10 +250,10 @@ namespace Cryp2pass
 
 		private void deleteField_Click(object sender, RoutedEventArgs e)
 		{
-			var entry = (sender as FrameworkElement).DataContext as EntryField;
-			if (entry != null)
+			var field = (sender as FrameworkElement).DataContext as EntryField;
+			if (field != null)
 			{
-				MessageBoxResult result = MessageBox.Show("Do you really want to delete " + entry.FieldName + "?",
+				MessageBoxResult result = MessageBox.Show("Do you really want to delete " + field.FieldName + "?",
 															"Delete Field",
 															MessageBoxButton.OKCancel);
 				if (result != MessageBoxResult.OK)
@@ -261,7 +261,7 @@ namespace Cryp2pass
 					return;
 				}
 
-				App.ViewModel.EditEntryFields.RemoveEntryField(entry);
+				App.ViewModel.EditEntryFields.RemoveEntryField(field);
 
 				// Rebind after removal so the ListBox shows the current itemList.
 				EntryFieldsListBox.ItemsSource = null;

@@ -45,22 +45,21 @@ namespace Cryp2pass
 
         private string GetAppAttribute(string attributeName)
         {
-            string path1 = "WMAppManifest.xml";
-            string path2 = "App";
+            string manifestFileName = "WMAppManifest.xml";
+            string appElementName = "App";
 
             if (AppManifestXML != null)
             {
                 using (var reader = AppManifestXML.CreateReader())
                 {
-                    reader.ReadToDescendant(path2);
+                    reader.ReadToDescendant(appElementName);
                     if (!reader.IsStartElement())
                     {
-                        throw new FormatException((path1 + " is missing " + path2));
+                        throw new FormatException(manifestFileName + " is missing " + appElementName);
                     }
                     else
                     {
-                        var appName = reader.GetAttribute(attributeName);
-                        return appName;
+                        return reader.GetAttribute(attributeName);
                     }
                 }
             }

@@ -192,7 +192,7 @@ namespace WP7BackupServicePhone
                         {
                             byte[] buffer = new byte[4096];
                             int bytesRead;
-                            while ((bytesRead = input.Read(buffer, 0, 4096)) > 0)
+                            while ((bytesRead = input.Read(buffer, 0, buffer.Length)) > 0)
                             {
                                 isoStoreOutput.Write(buffer, 0, bytesRead);
                             }
@@ -271,7 +271,7 @@ namespace WP7BackupServicePhone
             _autoResetEvent.Set();
         }
 
-        private void UploadFiles(IsolatedStorageFile store, string rootPath, bool resursive)
+        private void UploadFiles(IsolatedStorageFile store, string rootPath, bool recursive)
         {
             // Files of this folder are sent before descending, so the walk is depth-first with
             // parent files first.
@@ -280,7 +280,7 @@ namespace WP7BackupServicePhone
             {
                 UploadBytes(store, Path.Combine(rootPath, filename));
             }
-            if (!resursive) return;
+            if (!recursive) return;
 
             string[] directoryNames = store.GetDirectoryNames(Path.Combine(rootPath, "*"));
             foreach (string dirName in directoryNames)

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace Microsoft.Phone.Shell
 {
-    public enum StartupMode { Launch, Activate }
-
     public class LaunchingEventArgs : EventArgs { }
     public class ClosingEventArgs : EventArgs { }
     public class DeactivatedEventArgs : EventArgs { }
@@ -33,7 +31,6 @@ namespace Microsoft.Phone.Shell
 
         public static PhoneApplicationService Current { get; private set; }
         public IDictionary<string, object> State { get { return FState; } }
-        public StartupMode StartupMode { get; internal set; }
 
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ActivatedEventArgs> Activated;
@@ -42,14 +39,12 @@ namespace Microsoft.Phone.Shell
 
         internal void RaiseLaunching()
         {
-            StartupMode = StartupMode.Launch;
             if (Launching != null)
                 Launching(this, new LaunchingEventArgs());
         }
 
         internal void RaiseActivated(bool isApplicationInstancePreserved)
         {
-            StartupMode = StartupMode.Activate;
             if (Activated != null)
                 Activated(this, new ActivatedEventArgs(isApplicationInstancePreserved));
         }
